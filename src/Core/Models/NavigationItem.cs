@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace LORRETEC.Core.Models
+{
+    public class NavigationItem
+    {
+        public GameObject gameObject;
+    }
+}

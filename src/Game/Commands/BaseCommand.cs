@@ -1,0 +1,11 @@
+namespace LORRETEC.Game.Commands
+{
+    public abstract class BaseCommand
+    {
+        abstract public void Execute();
+        public virtual bool CanExecute()
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace LORRETEC.Game
+{
+    public class GridHolder : MonoBehaviour
+    {
+    }
+}

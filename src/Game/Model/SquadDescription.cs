@@ -1,0 +1,15 @@
+using ItemModels;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using XftWeapon;
+
+namespace LORRETEC.Game.Model
+{
+    [System.Serializable]
+    public class SquadDescription
+    {
+        public float squadStartDelay;
+        public List<EnemyDescriptor> enemies;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace LORRETEC.Game
+{
+    public class WorldGroundCustomRotation : MonoBehaviour
+    {
+        public Quaternion customRotation;
+    }
+}

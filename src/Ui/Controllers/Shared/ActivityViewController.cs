@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace LORRETEC.Ui.Controllers.Shared
+{
+    public class ActivityViewController : MonoBehaviour
+    {
+        public static readonly string ResourcePath = "ViewControllers/ActivityViewController";
+    }
+}

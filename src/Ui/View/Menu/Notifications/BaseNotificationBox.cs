@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace LORRETEC.Ui.View.Menu.Notifications
+{
+    public class BaseNotificationBox : MonoBehaviour
+    {
+    }
+
+    
+}
