@@ -3,6 +3,7 @@
  * a fixed damage to an enemy it touches and is then destroyed.
  */
 using UnityEngine;
+using LORRETEC.ScriptableObjects;
 
 namespace LORRETEC.Game
 {

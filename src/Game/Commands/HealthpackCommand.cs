@@ -26,6 +26,7 @@ namespace LORRETEC.Game.Commands
 
         public override void Execute()
         {
+            lifetime = effectDescriptor.effectDuration;
             parent.StartCoroutine(ProcessEffect());
         }
 

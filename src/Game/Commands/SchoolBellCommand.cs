@@ -10,6 +10,7 @@ using LORRETEC.Core.Managers;
 using LORRETEC.Core.Models;
 using LORRETEC.Game.LevelControl;
 using LORRETEC.Game.Model;
+using LORRETEC.ScriptableObjects;
 
 namespace LORRETEC.Game.Commands
 {

@@ -7,6 +7,7 @@ using UnityEngine;
 using LORRETEC.Core.Managers;
 using LORRETEC.Core.Models;
 using LORRETEC.Game.Model;
+using LORRETEC.ScriptableObjects;
 
 namespace LORRETEC.Game.Commands
 {

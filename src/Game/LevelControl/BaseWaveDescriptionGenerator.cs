@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System;
-using LORRETEC.Game.SaveData;
-using Game.Configs.Waves;
 using LORRETEC.Core.Managers;
 using GalriTia.Extensions;
 

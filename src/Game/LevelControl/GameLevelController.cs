@@ -24,7 +24,6 @@ using LORRETEC.Game.Effects;
 using LORRETEC.Game.Model;
 using LORRETEC.ScriptableObjects;
 using LORRETEC.Ui.Controllers.Game;
-using LORRETEC.Ui.Widgets.CustomShopItemViews;
 using GameSoundEffectsManager = LORRETEC.Game.Effects.GameSoundEffectHolder;
 
 namespace LORRETEC.Game.LevelControl
@@ -497,7 +496,7 @@ namespace LORRETEC.Game.LevelControl
             startingPricesForFreeItems = new Dictionary<ShopItem, int>();
             TowerDescriptor[] towerDescriptors = DataManager.GetAllTowerDescriptors();
             DefenseItemDescriptor[] defenseItemDescriptors = DataManager.GetAllDefenseItemDescriptors();
-            GameplayEvents.DefenseItemsSaleGameplayEvent itemsSaleGameplayEvent = DataManager.PlayerData.gameplayEvents.itemsSale;
+            Core.Models.GameplayEvents.DefenseItemsSaleGameplayEvent itemsSaleGameplayEvent = DataManager.PlayerData.gameplayEvents.itemsSale;
             
             List<ShopItem> items = new List<ShopItem>(
                 towerDescriptors.Length + defenseItemDescriptors.Length + 2);
@@ -933,10 +932,10 @@ namespace LORRETEC.Game.LevelControl
             gameOverViewController.SetControllerData(
                 navigationItem,
                   winLevel ? 
-                    GameOverViewController.GameOverViewType.Victory :
+                    GameOverViewController.GameOverViewType.CampaignPassLevel :
                     GameMode == GameModeType.Survival ? 
-                        GameOverViewController.GameOverViewType.Lose :
-                        GameOverViewController.GameOverViewType.LoseCampaign,
+                        GameOverViewController.GameOverViewType.SurvivalGamveOver :
+                        GameOverViewController.GameOverViewType.CampaignGameOver,
                 (int)LevelGameplayData.earnedLevelExperience,
                 LevelGameplayData.totalKilledZombies,
                 currentWave,
@@ -1206,9 +1205,9 @@ namespace LORRETEC.Game.LevelControl
                 var tower = itemGameObject.GetComponent<DefensiveTower>();
                 tower.TotalTowerPrice = item.previousPrice;
                 tower.GetComponent<DefensiveTowerHandlers>().SetTowerHandlers(
-                    towerSelectedHandler: SelectTower,
-                    rangeVisibilityHandler: TowerPlacingMode,
-                    isNextWaveReady: IsNextWaveReady
+                    towerSelectedAction: SelectTower,
+                    towerPlacingModeAction: TowerPlacingMode,
+                    canMoveFunc: IsNextWaveReady
                 );
                 towers.Add(tower);
                 tower.SetTowerPowerModificator(towerModifiers);

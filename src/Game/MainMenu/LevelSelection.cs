@@ -10,7 +10,6 @@
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
-using LORRETEC.Core.Db.Tables;
 using LORRETEC.Core.Managers;
 using LORRETEC.Core.Models;
 using LORRETEC.Game.Model;

@@ -423,7 +423,7 @@ namespace LORRETEC.Game.MainMenu
 		            {							
 		                State = MainMenuStatesType.FullRoom;
 						mainCamera.SetTarget(null, true);
-		            });
+		            }, 0);
 				});
 		}
 

@@ -83,7 +83,7 @@ namespace LORRETEC.Game.MainMenu {
             var perLevel = 1.0f / levelCount;
 
             for (int i = 1; i <= levelCount; i++) {
-                if (PlayerData.GetCampaignLevelStatus(i) != LevelStatus.Locked) {
+                if (PlayerData.GetCampaignLevelStatus(i) != CampaignLevelStatusType.Locked) {
                     progress += perLevel;
                 }
             }

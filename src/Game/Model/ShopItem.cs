@@ -1,4 +1,3 @@
-using ItemModels;
 using UnityEngine;
 
 namespace LORRETEC.Game.Model

@@ -1,8 +1,6 @@
-using ItemModels;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using XftWeapon;
 
 namespace LORRETEC.Game.Model
 {

@@ -61,7 +61,7 @@ namespace LORRETEC.Game.Scenes
 
             // Level specific enemies
             Dictionary<Enemy, int> enemiesObjectPoolRequirements = 
-                (DataManager.PlayerSessionData.gameMode == GameMode.Campaign) ? MaxEnemiesCountPerWaveForCampaign() : MaxEnemiesCountPerWaveForSurvival();
+                (DataManager.PlayerSessionData.gameMode == GameModeType.Campaign) ? MaxEnemiesCountPerWaveForCampaign() : MaxEnemiesCountPerWaveForSurvival();
 
             // Related effects & prefabs
             CommonPrefabsHolder commonPrefabs = DataManager.GetCommonPrefabs();
@@ -170,7 +170,7 @@ namespace LORRETEC.Game.Scenes
         /// </summary>
         AudioClip GetLevelMusic()
         {
-            return (DataManager.PlayerSessionData.gameMode == GameMode.Campaign) ? campaignLevelMusic : survivalLevelMusic;
+            return (DataManager.PlayerSessionData.gameMode == GameModeType.Campaign) ? campaignLevelMusic : survivalLevelMusic;
         }
     }
 }

@@ -6,7 +6,6 @@ using LORRETEC.Game.Camera;
 using LORRETEC.Game.MainMenu;
 using LORRETEC.Game.Model;
 using LORRETEC.Ui.Controllers.Menu;
-using LORRETEC.Utils;
 
 namespace LORRETEC.Game.Scenes
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using I2.Loc;
 
-using LORRETEC.Core.Extensions;
 
 namespace LORRETEC.Ui.View.Game
 {

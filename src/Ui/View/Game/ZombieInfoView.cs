@@ -16,7 +16,7 @@ namespace LORRETEC.Ui.View.Game
 
         private float width;
 
-        public void Initialize(int index, CampaignLevelInfo.ZombieInfoViewModel model, Action<int> openZombieInfoAction, Action<int>closeZombieInfoAction)
+        public void Initialize(int index, LORRETEC.Game.CampaignLevelInfo.ZombieInfoViewModel model, Action<int> openZombieInfoAction, Action<int>closeZombieInfoAction)
         {
             this.index = index;
 

@@ -26,7 +26,7 @@ namespace LORRETEC.Ui.View.Menu.Notifications
             freeText.text = I2.Loc.ScriptLocalization.FREE;
             offLabelText.text = I2.Loc.ScriptLocalization.OFF_AFTER_SALE_VALUE;
 
-            bool isFree = model.valueType == GameplayEventValueType.Percentage && model.value == 1f;
+            bool isFree = model.valueType == DefenseItemsSaleGameplayEvent.SaleValueOffType.Percent && model.value == 1f;
 
             freeText.gameObject.SetActive(isFree);
             offValueText.gameObject.SetActive(!isFree);
@@ -36,7 +36,7 @@ namespace LORRETEC.Ui.View.Menu.Notifications
 
         private string GetOffValue(DefenseItemsSaleGameplayEvent model)
         {
-            if(model.valueType == GameplayEventValueType.Percentage)
+            if(model.valueType == DefenseItemsSaleGameplayEvent.SaleValueOffType.Percent)
             {
                 return Mathf.RoundToInt(model.value * 100) + "%";
             }

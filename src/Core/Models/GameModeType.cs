@@ -1,0 +1,8 @@
+namespace LORRETEC.Core.Models
+{
+    public enum GameModeType
+    {
+        Campaign,
+        Survival
+    }
+}

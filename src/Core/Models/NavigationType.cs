@@ -1,0 +1,8 @@
+namespace LORRETEC.Core.Models
+{
+    public enum NavigationType
+    {
+        Root,
+        Modal
+    }
+}

@@ -1,0 +1,7 @@
+namespace LORRETEC.Core.Models
+{
+    public enum SceneTransitionType
+    {
+        FadeInOut
+    }
+}

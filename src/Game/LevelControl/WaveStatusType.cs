@@ -1,0 +1,9 @@
+namespace LORRETEC.Game.LevelControl
+{
+    public enum WaveStatusType
+    {
+        Ready,
+        SpawningInProgress,
+        ZombiesAreAlive
+    }
+}

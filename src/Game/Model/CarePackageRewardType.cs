@@ -1,0 +1,10 @@
+namespace LORRETEC.Game.Model
+{
+    public enum CarePackageRewardType
+    {
+        None,
+        Experience,
+        Gold,
+        Health
+    }
+}

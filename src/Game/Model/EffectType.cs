@@ -1,0 +1,7 @@
+namespace LORRETEC.Game.Model
+{
+    public enum EffectType
+    {
+        Healing
+    }
+}

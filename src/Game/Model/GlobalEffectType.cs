@@ -1,0 +1,8 @@
+namespace LORRETEC.Game.Model
+{
+    public enum GlobalEffectType
+    {
+        GraveEffect,
+        LacrosseHitEffect
+    }
+}

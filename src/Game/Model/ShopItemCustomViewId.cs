@@ -1,0 +1,7 @@
+namespace LORRETEC.Game.Model
+{
+    public enum ShopItemCustomViewId
+    {
+        None = 0
+    }
+}

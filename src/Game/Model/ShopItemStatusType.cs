@@ -1,0 +1,10 @@
+namespace LORRETEC.Game.Model
+{
+    public enum ShopItemStatusType
+    {
+        NotAvailible,
+        СanBePurchased,
+        ConfirmPurchasing,
+        Purchased
+    }
+}

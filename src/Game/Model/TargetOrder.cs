@@ -1,0 +1,10 @@
+namespace LORRETEC.Game.Model
+{
+    public enum TargetOrder
+    {
+        Closest,
+        First = Closest,
+        Strongest,
+        Weakest
+    }
+}

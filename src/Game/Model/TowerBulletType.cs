@@ -1,0 +1,11 @@
+namespace LORRETEC.Game.Model
+{
+    public enum TowerBulletType
+    {
+        Default,
+        Common = Default,
+        Rotating,
+        Laser,
+        Electric
+    }
+}

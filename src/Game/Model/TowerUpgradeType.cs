@@ -1,0 +1,11 @@
+namespace LORRETEC.Game.Model
+{
+    public enum TowerUpgradeType
+    {
+        Damage,
+        Range,
+        TimeBetweenFire,
+        TargetStrongestOrder,
+        TargetWeakestOrder
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for Voxel Busters' Cross Platform Native Plugins entry point (not the real plug-in): NPBinding hands out
+// one in-memory instance of each service the game uses.
+namespace VoxelBusters.NativePlugins
+{
+    public static class NPBinding
+    {
+        public static GameServices GameServices { get; } = new GameServices();
+        public static Utility Utility { get; } = new Utility();
+        public static Sharing Sharing { get; } = new Sharing();
+        public static UI UI { get; } = new UI();
+    }
+
+    public static class NPSettings
+    {
+        public static ApplicationSettings Application { get; } = new ApplicationSettings();
+    }
+
+    /// <summary>
+    /// The store identifier is set by the host or a test, as the plug-in's settings asset would hold it.
+    /// </summary>
+    public class ApplicationSettings
+    {
+        public string StoreIdentifier { get; set; } = string.Empty;
+    }
+}
