@@ -24,6 +24,13 @@ namespace Facebook.Unity
             onInitComplete?.Invoke();
         }
 
+        internal static void Reset()
+        {
+            onHideUnity = null;
+            IsInitialized = false;
+            ActivateAppCount = 0;
+        }
+
         public static void ActivateApp()
         {
             ActivateAppCount++;

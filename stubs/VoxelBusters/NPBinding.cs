@@ -4,10 +4,18 @@ namespace VoxelBusters.NativePlugins
 {
     public static class NPBinding
     {
-        public static GameServices GameServices { get; } = new GameServices();
-        public static Utility Utility { get; } = new Utility();
-        public static Sharing Sharing { get; } = new Sharing();
-        public static UI UI { get; } = new UI();
+        public static GameServices GameServices { get; private set; } = new GameServices();
+        public static Utility Utility { get; private set; } = new Utility();
+        public static Sharing Sharing { get; private set; } = new Sharing();
+        public static UI UI { get; private set; } = new UI();
+
+        internal static void Reset()
+        {
+            GameServices = new GameServices();
+            Utility = new Utility();
+            Sharing = new Sharing();
+            UI = new UI();
+        }
     }
 
     public static class NPSettings

@@ -16,6 +16,12 @@ namespace UnityEngine.Advertisements
 
         public static Advertisements Instance => instance ?? (instance = new Advertisements());
 
+        internal static void Reset()
+        {
+            initialized = false;
+            instance = null;
+        }
+
         public bool? UserConsent { get; private set; }
 
         /// <summary>

@@ -87,6 +87,19 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
             Time.Reset();
             Application.Reset();
+            ResetStandIns();
+        }
+
+        /// <summary>The plug-ins' stand-ins keep static state, as the real ones do; a reset clears it too.</summary>
+        private static void ResetStandIns()
+        {
+            I2.Loc.LocalizationManager.Clear();
+            Firebase.Analytics.FirebaseAnalytics.LoggedEvents.Clear();
+            Firebase.Messaging.FirebaseMessaging.Reset();
+            Advertisements.Advertisements.Reset();
+            Purchasing.StandInStore.Reset();
+            VoxelBusters.NativePlugins.NPBinding.Reset();
+            Facebook.Unity.FB.Reset();
         }
 
         /// <summary>
