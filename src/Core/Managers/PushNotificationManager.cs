@@ -12,7 +12,7 @@
  *   itemsSale        value (Percent: the part taken off, 0.25 = 25 %; Value: coins), valueType
  *                    (Percent, the default, or Value), towers and items (comma-separated TowerType and
  *                    PowerItemId names, or "all"; at least one on sale)
- *   goldGravestone   gold, levels (comma-separated) required; number, probability, numberPerRound,
+ *   goldGravestone   gold, levels (comma-separated) and number or numberPerRound required; probability,
  *                    roundAfter, roundBefore, rounds optional (the round restrictions default to -1, off)
  *   gravestonePrice  genericPrice and/or characterPrice
  * A new timed event replaces the one of its kind, which is archived if it was still active.
@@ -200,7 +200,8 @@ namespace LORRETEC.Core.Managers
 
             bool validValue = itemsSale.value > 0
                 && (itemsSale.valueType != DefenseItemsSaleGameplayEvent.SaleValueOffType.Percent || itemsSale.value <= 1);
-            bool onSale = itemsSale.IsAnyTowerOnSale() || itemsSale.IsAnyItemOnSale();
+            // A list that did not parse is left null, so it is read only when every value parsed.
+            bool onSale = reader.AllParsed && (itemsSale.IsAnyTowerOnSale() || itemsSale.IsAnyItemOnSale());
             return validValue && onSale ? itemsSale : null;
         }
 
@@ -218,7 +219,8 @@ namespace LORRETEC.Core.Managers
                 roundBefore = reader.Optional<int>("roundBefore", TryParseInt, GoldGravestoneGameplayEvent.RESTRICTION_DISABLED),
                 rounds = reader.Optional<int[]>("rounds", TryParseIntList, null)
             };
-            return goldGravestone.gold > 0 && goldGravestone.numberPerRound != 0 ? goldGravestone : null;
+            bool limited = goldGravestone.number > 0 || goldGravestone.numberPerRound > 0;
+            return goldGravestone.gold > 0 && limited ? goldGravestone : null;
         }
 
         private static GravestonePriceGameplayEvent ReadGravestonePrice(DataReader reader)

@@ -18,7 +18,8 @@ namespace LORRETEC.Core.Managers
 		ApplicationStatusType applicationStatusType;
 		ApplicationStatusType ApplicationStatusType {
 			set {
-				if (applicationStatusType != value) {
+				// Paused and NotRunning are both stopped, so quitting while paused does not end the session twice.
+				if ((applicationStatusType == ApplicationStatusType.Running) != (value == ApplicationStatusType.Running)) {
 					applicationStatusType = value;
 					if (applicationStatusChanged != null)
 						applicationStatusChanged(applicationStatusType == ApplicationStatusType.Running);
