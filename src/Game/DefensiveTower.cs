@@ -68,7 +68,7 @@ namespace LORRETEC.Game
         /// </summary>
         private float headRotationCooldown;
 
-        private TargetOrder order;
+        [SerializeField] private TargetOrder order;
         /// <summary>
         /// The mode of the selection of targets.
         /// </summary>

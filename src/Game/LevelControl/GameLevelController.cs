@@ -684,13 +684,13 @@ namespace LORRETEC.Game.LevelControl
         
         /// <summary>
         /// A wave counts as complete only after the spawner has finished (ZombiesAreAlive) and the
-        /// last enemy is gone. While enemies are still spawning, an empty list does not end the
-        /// wave.
+        /// last enemy is gone, and not once the level is over. While enemies are still spawning, an
+        /// empty list does not end the wave.
         /// </summary>
         private void RemoveEnemy(Enemy enemy)
         {
             activeEnemies.Remove(enemy);
-            if (waveStatus == WaveStatusType.ZombiesAreAlive && !activeEnemies.Any())
+            if (waveStatus == WaveStatusType.ZombiesAreAlive && !activeEnemies.Any() && !gameOver)
             {
                 WaveCompleted();
             }
@@ -1105,6 +1105,7 @@ namespace LORRETEC.Game.LevelControl
             if (GameMode == GameModeType.Campaign && currentLevelSceneName == SceneNames.GetLastCampaignLevel() && !DataManager.PlayerData.campaignCompletedBonusReceived)
             {
                 DataManager.PlayerData.playerBackpack.gold += CAMPAIGN_COMPLETED_COINS_BONUS;
+                DataManager.PlayerData.campaignCompletedBonusReceived = true;
                 DataManager.SavePlayerData();
                 AchievementsManager.CompleteCampaignMode();
                 ShowCampaignCompletePopup();

@@ -450,8 +450,7 @@ namespace LORRETEC.Game.MainMenu
                     {
                         notificationMenuController.Close();
                         SoundManager.PlayUISound(mainMenuSettings.moveToSettingsSfx);
-                        // The reverse flight uses settingsScenario.path.
-                        BackToFullRoom(mainMenuSettings.settingsScenario.path);
+                        BackToFullRoom(mainMenuSettings.notificationScenario.path);
                     });
                 });
             State = MainMenuStatesType.Notifications;

@@ -44,7 +44,7 @@ namespace LORRETEC.Game.Model
 
             if (angel > max && angel < min)
             {
-                if (min - max / 2 > angel)
+                if ((min + max) / 2 > angel)
                 {
                     return max;
                 }
