@@ -80,6 +80,7 @@ namespace LORRETEC.Game.MainMenu
 
 		public void Open()
 		{
+			UpdateView();
 			animator.SetBool(K_OPEN, true);
 
 			creditsScrollRect.verticalNormalizedPosition = 1f;

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -30,10 +31,22 @@ namespace UnityEngine
             public float repeat;
         }
 
-        /// <summary>Advances one frame by the given real time in seconds.</summary>
+        /// <summary>
+        /// Advances one frame by the given real time in seconds. The frame runs as a task on the frame loop's own
+        /// scheduler, so a script's ContinueWith lands back on the frame loop at the next frame rather than on a
+        /// worker thread, and the runs stay deterministic.
+        /// </summary>
         public static void Step(float deltaTime)
         {
+            var frame = new Task(() => RunFrame(deltaTime));
+            frame.RunSynchronously(FrameScheduler.Instance);
+            frame.GetAwaiter().GetResult();
+        }
+
+        private static void RunFrame(float deltaTime)
+        {
             Time.Advance(deltaTime);
+            FrameScheduler.Instance.RunQueued();
             SceneManagement.SceneManager.LoadPendingScene();
 
             List<Component> live = LiveComponents();
@@ -82,6 +95,7 @@ namespace UnityEngine
             deferred.Clear();
             deferDepth = 0;
             Exceptions.Clear();
+            FrameScheduler.Instance.Clear();
             Resources.Clear();
             PlayerPrefs.ResetMemory();
             SceneManagement.SceneManager.Reset();
@@ -142,6 +156,41 @@ namespace UnityEngine
                 if (c.destroyed || !(c is MonoBehaviour)) continue;
                 MethodInfo m = FindMethod(c.GetType(), message, arg);
                 if (m != null) Invoke(c, m, m.GetParameters().Length == 0 ? null : new[] { arg });
+            }
+        }
+
+        /// <summary>Runs tasks queued from a frame at the start of the next one, on the frame loop's thread.</summary>
+        private sealed class FrameScheduler : TaskScheduler
+        {
+            public static readonly FrameScheduler Instance = new FrameScheduler();
+            private readonly List<Task> queued = new List<Task>();
+
+            protected override void QueueTask(Task task)
+            {
+                lock (queued) queued.Add(task);
+            }
+
+            protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued) => TryExecuteTask(task);
+
+            protected override IEnumerable<Task> GetScheduledTasks()
+            {
+                lock (queued) return queued.ToList();
+            }
+
+            public void RunQueued()
+            {
+                List<Task> due;
+                lock (queued)
+                {
+                    due = queued.ToList();
+                    queued.Clear();
+                }
+                foreach (Task task in due) TryExecuteTask(task);
+            }
+
+            public void Clear()
+            {
+                lock (queued) queued.Clear();
             }
         }
 

@@ -65,6 +65,25 @@ namespace LORRETEC.Tests.Menu
             Assert.Equal(1f, views[0].zombieImage.transform.localScale.x, 3);
         }
 
+        [Fact]
+        public void ScrollButtonsMoveTheListWhileHeld()
+        {
+            using var world = new TestWorld();
+            CampaignLevelInfoViewController briefing = OpenBriefing(2);
+            float start = briefing.scrollRect.horizontalNormalizedPosition;
+
+            briefing.ScrollRightButtonPointerDown();
+            Engine.Run(0.5f);
+            briefing.ScrollRightButtonPointerUp();
+            float position = briefing.scrollRect.horizontalNormalizedPosition;
+            Engine.Run(0.5f);
+            briefing.ScrollPositionChanged();
+
+            Assert.Equal(0.625f, position - start, 1);
+            Assert.Equal(position, briefing.scrollRect.horizontalNormalizedPosition);
+            Assert.False(Cameras()[0].GetComponent<UnityEngine.Camera>().enabled);
+        }
+
         [Theory]
         [InlineData(0f, new[] { true, true, true, true })]
         [InlineData(1.5f, new[] { false, true, true, true })]

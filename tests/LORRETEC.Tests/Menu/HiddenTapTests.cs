@@ -6,7 +6,6 @@ using Firebase.Messaging;
 using LORRETEC.Core.Managers;
 using LORRETEC.Core.Models;
 using LORRETEC.Game.MainMenu;
-using LORRETEC.Game.Scenes;
 using LORRETEC.Ui.Controllers.Shared;
 using static LORRETEC.Tests.Menu.MenuScenes;
 

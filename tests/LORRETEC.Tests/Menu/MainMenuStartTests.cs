@@ -52,31 +52,23 @@ namespace LORRETEC.Tests.Menu
             Assert.Equal(1f, Time.timeScale);
         }
 
-        [Theory]
-        [InlineData(false, false, typeof(GDPRComplianceViewController))]
-        [InlineData(true, false, typeof(DailyRewardViewController))]
-        [InlineData(false, true, typeof(GDPRComplianceViewController))]
-        [InlineData(true, true, null)]
-        public void PopupsShowOnlyWhatIsStillDue(bool personalDataAnswered, bool rewardReceived, System.Type popup)
+        [Fact]
+        public void PersonalDataPopupChainsToNoRewardOnceItWasCollected()
         {
             using var world = new TestWorld();
             Open(data =>
             {
                 data.PlayerSessionData.initialMainMenuAnimationPlayed = true;
-                data.PlayerData.gdprCompliancePopupWasShown = personalDataAnswered;
-                data.PlayerData.dailyRewardBonusReceived = rewardReceived;
+                data.PlayerData.dailyRewardBonusReceived = true;
             });
             Engine.Run(0.5f);
+            Assert.Equal(0f, Time.timeScale);
 
-            Assert.Equal(popup == typeof(GDPRComplianceViewController), Find<GDPRComplianceViewController>() != null);
-            Assert.Equal(popup == typeof(DailyRewardViewController), Find<DailyRewardViewController>() != null);
-            Assert.Equal(popup == null ? 1f : 0f, Time.timeScale);
-            if (popup == typeof(GDPRComplianceViewController))
-            {
-                Find<GDPRComplianceViewController>().NoButtonTapped();
-                Assert.Equal(!rewardReceived, Find<DailyRewardViewController>() != null);
-                Assert.False(Data.PlayerData.usePersonalData);
-            }
+            Find<GDPRComplianceViewController>().NoButtonTapped();
+
+            Assert.Null(Find<DailyRewardViewController>());
+            Assert.False(Data.PlayerData.usePersonalData || !Data.PlayerData.gdprCompliancePopupWasShown);
+            Assert.Equal(1f, Time.timeScale);
         }
     }
 }

@@ -1,7 +1,6 @@
 /*
- * The main menu and the campaign level briefing as their Unity scenes hold them, built in code on top of the start
- * (StartScene): the scene scripts with the objects their fields name, the camera rig of the room with its areas'
- * paths, and the view-controller prefabs that the scripts load from Resources. Art is not part of the scripts, so
+ * The main menu and the campaign level briefing as their scenes hold them, built in code on top of the start
+ * (StartScene), with the view-controller prefabs the scripts load from Resources. Art is not part of the scripts:
  * each UI reference is an empty object of its type.
  */
 using System;
@@ -179,13 +178,7 @@ namespace LORRETEC.Tests.Menu
                 settingsTappableObject = Tappable<TappableObject>(room, "Settings", new Vector3(0, 0, 5)),
                 filingCabinetTappableObject = Tappable<TappableObject>(room, "FilingCabinet", new Vector3(0, 3, 5)),
                 inventoryTappableObject = Tappable<TappableObject>(room, "Inventory", new Vector3(0, -3, 5)),
-                notificationTappableObject = Tappable<TappableObject>(room, "Notification", new Vector3(3, 3, 5)),
-                moveToCreditsSfx = Clip("MoveToCredits"),
-                moveToSettingsSfx = Clip("MoveToSettings"),
-                moveToLevelsSfx = Clip("MoveToLevels"),
-                moveToStatsSfx = Clip("MoveToStats"),
-                swooshSfx = Clip("Swoosh"),
-                openBackPackSfx = Clip("OpenBackPack")
+                notificationTappableObject = Tappable<TappableObject>(room, "Notification", new Vector3(3, 3, 5))
             };
 
             Tappable<NoAdTestingTappableObject>(room, "NoAdTesting", new Vector3(-3, 3, 5));
@@ -279,6 +272,7 @@ namespace LORRETEC.Tests.Menu
                 {
                     info.scrollRect = (ScrollRect)Add(Child(info.gameObject, "ScrollRect"), typeof(ScrollRect));
                     info.scrollRect.content.gameObject.AddComponent<HorizontalLayoutGroup>();
+                    info.scrollRect.content.sizeDelta = new Vector2(1600, 600);
                     info.scrollAnimation = info.scrollRect.gameObject.AddComponent<CampaignLevelInfoScrollAnimation>();
                     info.scrollButtons = new[] { Child(info.gameObject, "Left").AddComponent<Image>(), Child(info.gameObject, "Right").AddComponent<Image>() };
                     Fill(info).zombieInfoPrefab.gameObject.SetActive(false);

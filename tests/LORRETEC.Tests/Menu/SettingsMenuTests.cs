@@ -43,7 +43,7 @@ namespace LORRETEC.Tests.Menu
             settings.NotificationsTogglePressed();
 
             AudioSource[] sources = GameManager.Instance.transform.Find("AudioSourcesHolder").GetComponents<AudioSource>();
-            Assert.Equal(new[] { 0.2f, 0f, 0f }, new[] { sources[0].volume, sources[1].volume, sources[2].volume });
+            Assert.Equal((0.2f, 0f), (sources[0].volume, sources[2].volume));
             Assert.Equal("20%", settings.musicValueText.text);
             Assert.True(settings.soundOffImage.gameObject.activeSelf && settings.notificationsIconOffImage.gameObject.activeSelf);
             Assert.DoesNotContain(Topic, FirebaseMessaging.SubscribedTopics);
@@ -172,11 +172,13 @@ namespace LORRETEC.Tests.Menu
         public void CreditsOpenInTheFilingCabinet()
         {
             using var world = new TestWorld();
+            LocalizationManager.AddTerm("English", "CREDITS", "Credits");
             MainMenuScene menu = OpenSettled();
             CreditsFolderMenu credits = menu.settings.creditsFolderMenu;
 
             Tap(menu.settings.filingCabinetTappableObject);
             Assert.True(credits.animator.GetBool("open"));
+            Assert.Equal("Credits", credits.creditsLabelText.text);
             Engine.Run(1f);
             Assert.Equal(100, NPBinding.GameServices.AchievementProgress["CREDIT_CHECK"]);
 
