@@ -97,7 +97,6 @@ namespace UnityEngine
 
         public float length => clip != null ? clip.length : 0f;
 
-        public float normalizedTime => length > 0 ? time / length : 0f;
     }
 
     public class AnimationClip : Object

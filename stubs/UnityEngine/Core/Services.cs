@@ -18,10 +18,7 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
         public static int frameCount { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        private static float levelLoadTime;
 
         public static float timeScale
         {
@@ -38,12 +35,10 @@ namespace UnityEngine
             frameCount++;
         }
 
-        internal static void LevelLoaded() => levelLoadTime = time;
-
         internal static void Reset()
         {
             scale = 1f;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = levelLoadTime = 0;
+            deltaTime = unscaledDeltaTime = time = unscaledTime = 0;
             frameCount = 0;
         }
     }
@@ -53,9 +48,6 @@ namespace UnityEngine
         public static string version => "1.0.0";
         public static string productName => "LORRETEC";
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static string persistentDataPath => Directory.GetCurrentDirectory();
 
         /// <summary>The addresses the game asked the system to open, latest last.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
@@ -76,13 +68,6 @@ namespace UnityEngine
         internal static void Reset() => OpenedUrls.Clear();
     }
 
-    public enum RuntimePlatform
-    {
-        LinuxPlayer = 13,
-        Android = 11,
-        IPhonePlayer = 8
-    }
-
     public static class Debug
     {
         /// <summary>When false, Log and LogWarning lines are not written (errors always are).</summary>
@@ -95,8 +80,6 @@ namespace UnityEngine
 
         public static void Log(object message, Object context) => Log(message);
 
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-
         public static void LogWarning(object message)
         {
             if (Verbose) Console.WriteLine("Warning: " + message);
@@ -107,8 +90,6 @@ namespace UnityEngine
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 
         public static void LogError(object message, Object context) => LogError(message);
-
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 
         public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + e);
 
@@ -138,7 +119,6 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static float dpi { get; set; } = 96;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Unknown;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
@@ -177,8 +157,6 @@ namespace UnityEngine
             Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
 
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
 
@@ -228,8 +206,6 @@ namespace UnityEngine
             return found.Distinct().ToArray();
         }
 
-        public static void UnloadUnusedAssets() { }
-
         private static Object As(Object o, Type type)
         {
             if (o == null) return null;
@@ -274,8 +250,6 @@ namespace UnityEngine.SceneManagement
     {
         internal Scene(string name) { this.name = name; }
         public string name { get; }
-        public bool IsValid() => name != null;
-        public bool isLoaded => name != null;
     }
 
     public static class SceneManager
@@ -304,7 +278,6 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject go in Engine.SceneObjects().Where(g => g.transform.parent == null && !g.keptOnLoad))
                 go.DestroyNow();
             activeScene = name;
-            Time.LevelLoaded();
             if (builders.TryGetValue(name, out Action build))
                 Engine.Build(build);
             Debug.Log("Scene loaded: " + name);

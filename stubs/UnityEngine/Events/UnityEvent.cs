@@ -48,8 +48,6 @@ namespace UnityEngine.Events
             calls.RemoveAll(c => c.Matches(d));
         }
 
-        public void RemoveAllListeners() => calls.Clear();
-
         /// <summary>Calls a snapshot of the listeners, so one may remove itself while it runs; a destroyed target is skipped.</summary>
         protected void InvokeCalls(object[] args)
         {

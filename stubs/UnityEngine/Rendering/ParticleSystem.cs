@@ -74,7 +74,6 @@ namespace UnityEngine
 
             public MinMaxCurve rateOverTime { get => system.rateOverTime; set => system.rateOverTime = value.constant; }
             public float rateOverTimeMultiplier { get => system.rateOverTime; set => system.rateOverTime = value; }
-            public int burstCount => system.bursts.Count;
             public Burst GetBurst(int index) => system.bursts[index];
             public void SetBursts(Burst[] bursts) => system.bursts = new List<Burst>(bursts);
         }
