@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -17,6 +18,7 @@ namespace LORRETEC.Tests
             Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefsFile);
             Debug.Verbose = false;
             Engine.Reset();
+            StandInStore.Reset();
         }
 
         /// <summary>Ends the session as quitting would, forgets everything in memory, and keeps the saved file.</summary>

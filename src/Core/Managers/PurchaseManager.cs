@@ -1,8 +1,8 @@
 /*
  * The in-app store client, over Unity IAP. It registers the one product, the no-ads unlock, when the
- * component wakes. A successful purchase or restore of it is kept in PlayerPrefs, so IsNoAdsPurchased
- * answers even before the store has initialised or when it is offline. BuyNoAds hands the bought
- * product to its callback; a failed purchase only logs.
+ * component wakes. IsNoAdsPurchased asks the store for the product's receipt, so no-ads holds only once
+ * the store has initialised and knows the purchase. BuyNoAds hands the bought product to its callback;
+ * a failed purchase only logs.
  */
 using System;
 using UnityEngine;
@@ -13,8 +13,6 @@ namespace LORRETEC.Core.Managers
     public class PurchaseManager : MonoBehaviour, IStoreListener
     {
         public const string PRODUCT_ID_NO_ADS = "no_ads";
-
-        private const string NO_ADS_PURCHASED_KEY = "No_Ads_Purchased";
 
         private IStoreController storeController;
         private IExtensionProvider storeExtensions;
@@ -34,7 +32,8 @@ namespace LORRETEC.Core.Managers
 
         public bool IsNoAdsPurchased()
         {
-            return PlayerPrefs.GetInt(NO_ADS_PURCHASED_KEY, 0) == 1;
+            Product noAds = IsInitialized ? storeController.products.WithID(PRODUCT_ID_NO_ADS) : null;
+            return noAds != null && noAds.hasReceipt;
         }
 
         public void BuyNoAds(Action<Product> callback)
@@ -81,12 +80,6 @@ namespace LORRETEC.Core.Managers
             storeController = controller;
             storeExtensions = extensions;
             Debug.Log("PurchaseManager: store initialized");
-
-            Product noAds = controller.products.WithID(PRODUCT_ID_NO_ADS);
-            if (noAds != null && noAds.hasReceipt)
-            {
-                GrantNoAds();
-            }
         }
 
         public void OnInitializeFailed(InitializationFailureReason error)
@@ -98,11 +91,6 @@ namespace LORRETEC.Core.Managers
         {
             Product product = e.purchasedProduct;
             Debug.Log("PurchaseManager: purchased " + product.definition.id);
-
-            if (product.definition.id == PRODUCT_ID_NO_ADS)
-            {
-                GrantNoAds();
-            }
 
             Action<Product> callback = purchaseCallback;
             purchaseCallback = null;
@@ -118,11 +106,5 @@ namespace LORRETEC.Core.Managers
         }
 
         #endregion
-
-        private void GrantNoAds()
-        {
-            PlayerPrefs.SetInt(NO_ADS_PURCHASED_KEY, 1);
-            PlayerPrefs.Save();
-        }
     }
 }

@@ -104,14 +104,16 @@ namespace UnityEngine
             ResetStandIns();
         }
 
-        /// <summary>The plug-ins' stand-ins keep static state, as the real ones do; a reset clears it too.</summary>
+        /// <summary>
+        /// The plug-ins' stand-ins keep static state, as the real ones do; a reset clears it too, but for the
+        /// store's, which outlives the app as a real store's does.
+        /// </summary>
         private static void ResetStandIns()
         {
             I2.Loc.LocalizationManager.Clear();
             Firebase.Analytics.FirebaseAnalytics.LoggedEvents.Clear();
             Firebase.Messaging.FirebaseMessaging.Reset();
             Advertisements.Advertisements.Reset();
-            Purchasing.StandInStore.Reset();
             VoxelBusters.NativePlugins.NPBinding.Reset();
             Facebook.Unity.FB.Reset();
         }
