@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using LORRETEC.Core.Managers;
 using LORRETEC.Core.Models;
+using LORRETEC.Ui.Controllers.Shared;
 
 namespace LORRETEC.Host
 {
@@ -23,7 +24,7 @@ namespace LORRETEC.Host
 
             bool ready = false;
             float logoShownAt = -1f, mainMenuAt = -1f;
-            bool logoEnded = false;
+            bool logoEnded = false, curtain = false;
             while (Time.unscaledTime < TimeLimit)
             {
                 Engine.Step(FrameTime);
@@ -43,6 +44,13 @@ namespace LORRETEC.Host
                 {
                     Debug.Log("Logo animation ended");
                     logoEnded = StartScene.EndLogoAnimation();
+                }
+
+                bool curtainNow = Object.FindObjectOfType<SceneTransitionViewController>() != null;
+                if (curtainNow != curtain)
+                {
+                    curtain = curtainNow;
+                    Debug.Log(curtain ? "Curtain shown" : "Curtain hidden");
                 }
 
                 if (mainMenuAt < 0 && SceneManager.GetActiveScene().name == StartScene.MainMenuSceneName)
