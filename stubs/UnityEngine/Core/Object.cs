@@ -137,7 +137,7 @@ namespace UnityEngine
                     if (f.IsDefined(typeof(NoCopyAttribute)) || f.IsInitOnly && t.Assembly != stubs) continue;
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     bool serialized = t.Assembly == stubs
-                        || ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.Attributes.HasFlag(FieldAttributes.NotSerialized));
+                        || ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized);
                     if (serialized) list.Add(f);
                 }
             }
@@ -195,7 +195,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.Attributes.HasFlag(FieldAttributes.NotSerialized)) yield return f;
+                    if (!f.IsNotSerialized) yield return f;
         }
 
         #endregion
