@@ -69,12 +69,7 @@ namespace LORRETEC.Core.Managers
 
         public GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation)
         {
-            GameObject copy = Take(prefab);
-            copy.transform.SetParent(null, false);
-            copy.transform.position = position;
-            copy.transform.rotation = rotation;
-            copy.SetActive(true);
-            return copy;
+            return Spawn(prefab, null, position, rotation);
         }
 
         public GameObject Spawn(GameObject prefab, Transform parent)
