@@ -12,8 +12,9 @@
  *   itemsSale        value (Percent: the part taken off, 0.25 = 25 %; Value: coins), valueType
  *                    (Percent, the default, or Value), towers and items (comma-separated TowerType and
  *                    PowerItemId names, or "all"; at least one on sale)
- *   goldGravestone   gold, levels (comma-separated) and number or numberPerRound required; probability,
- *                    roundAfter, roundBefore, rounds optional (the round restrictions default to -1, off)
+ *   goldGravestone   gold, levels (comma-separated), number or numberPerRound, and at least one of
+ *                    roundAfter, roundBefore, rounds (comma-separated) required: the golden grave comes
+ *                    only in the rounds these allow; probability optional
  *   gravestonePrice  genericPrice and/or characterPrice
  * A new timed event replaces the one of its kind, which is archived if it was still active.
  */
@@ -220,7 +221,9 @@ namespace LORRETEC.Core.Managers
                 rounds = reader.Optional<int[]>("rounds", TryParseIntList, null)
             };
             bool limited = goldGravestone.number > 0 || goldGravestone.numberPerRound > 0;
-            return goldGravestone.gold > 0 && limited ? goldGravestone : null;
+            bool inRounds = goldGravestone.roundAfter != GoldGravestoneGameplayEvent.RESTRICTION_DISABLED
+                || goldGravestone.roundBefore != GoldGravestoneGameplayEvent.RESTRICTION_DISABLED || goldGravestone.rounds != null;
+            return goldGravestone.gold > 0 && limited && inRounds ? goldGravestone : null;
         }
 
         private static GravestonePriceGameplayEvent ReadGravestonePrice(DataReader reader)

@@ -282,7 +282,7 @@ namespace LORRETEC.Game.LevelControl
             get { return playerLevel; }
         }
 
-		public bool MusicDefenseItem => false;
+		public bool MusicDefenseItem => musicDefenseItem;
         public CarePackage CurrentCarePackage
         {
             get { return currentCarePackageIndex == -1 ? null : carePackages[currentCarePackageIndex]; }

@@ -112,6 +112,7 @@ namespace LORRETEC.Tests.Core
         [InlineData("event=goldGravestone;" + Expiry + "gold=10")]
         [InlineData("event=goldGravestone;" + Expiry + "gold=10;levels=1,x")]
         [InlineData("event=goldGravestone;" + Expiry + "gold=10;levels=1;numberPerRound=0")]
+        [InlineData("event=goldGravestone;" + Expiry + "gold=10;levels=1;number=2")]
         [InlineData("event=gravestonePrice;" + Expiry)]
         [InlineData("event=gravestonePrice;" + Expiry + "genericPrice=-1")]
         [InlineData("event=backpackReward;gold=0")]

@@ -192,6 +192,7 @@ namespace LORRETEC.Tests.Level
             shop.carePackageExp.rewardType = CarePackageRewardType.Experience;
             shop.carePackageGold.rewardType = CarePackageRewardType.Gold;
             shop.carePackageHealth.rewardType = CarePackageRewardType.Health;
+            shop.musicDefenseItem.onClick.AddListener(shop.MusicDefenseItemButtonTapped);
 
             LevelTutorialViewController tutorial = Get<LevelTutorialViewController>(view, "tutorialViewController");
             StartScene.SetSerializedField(tutorial, "defenseShopView", shop);

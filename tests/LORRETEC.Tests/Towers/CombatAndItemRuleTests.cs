@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using TouchScript.Gestures;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using LORRETEC.Core.Models;
 using LORRETEC.Core.Models.GameplayEvents;
@@ -193,10 +194,15 @@ namespace LORRETEC.Tests.Towers
             using var test = new TestWorld();
             LevelWorld world = Armory(w => w.EnemyHealth = 1000);
             world.PlaceTower(world.Tower, SquareA);
+            Button music = world.Shop.musicDefenseItem;
+            world.PlayWave();
+            Assert.True(music.gameObject.activeSelf);
+            int before = Shots(world, TowerType.Pencil);
             world.View.StartWaveButtonTapped();
-            Assert.True(Fight(10, () => Shots(world, TowerType.Pencil) > 0));
+            Assert.True(Fight(10, () => Shots(world, TowerType.Pencil) > before));
 
-            world.Shop.MusicDefenseItemButtonTapped();
+            music.onClick.Invoke();
+            Assert.False(music.gameObject.activeSelf);
             int shots = Shots(world, TowerType.Pencil);
             float[] xs = world.Enemies.Select(e => e.transform.position.x).ToArray();
             Fight(4.5f);
