@@ -302,7 +302,7 @@ namespace LORRETEC.Tests.Level
                 w.CampaignWaves = 4;
                 w.CarePackages.Add(new CarePackageDescriptor { goldRewardValue = 100, experienceRewardValue = 10, updateGoldRewardPercentPerRoundPeriod = 50 });
             });
-            CarePackageShopItemView goldView = Get<DefenseShopView>(world.View, "defenseShopView").carePackageGold;
+            CarePackageShopItemView goldView = world.Shop.carePackageGold;
             Assert.Equal("+100", goldView.amountText.text);
 
             goldView.OnButtonPressEvent();
@@ -378,7 +378,7 @@ namespace LORRETEC.Tests.Level
             LevelTutorialViewController tutorial = Get<LevelTutorialViewController>(world.View, "tutorialViewController");
             var steps = Get<LORRETEC.Ui.View.Game.Tutorial.TutorialViewStepBase[]>(tutorial, "stepContainers");
             var gestures = world.CameraController.TouchScriptHandler;
-            DefenseShopView shop = Get<DefenseShopView>(world.View, "defenseShopView");
+            DefenseShopView shop = world.Shop;
             void Shown(int step) => Assert.True(steps[step - 1].gameObject.activeSelf, "step " + step);
 
             Shown(1);

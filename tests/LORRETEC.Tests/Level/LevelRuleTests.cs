@@ -140,7 +140,7 @@ namespace LORRETEC.Tests.Level
                 w.CarePackages.Add(new CarePackageDescriptor { goldRewardValue = 9, availableOnDifficulty = GameDifficultyType.Hard });
             });
             world.PlayWave(kill: false);
-            DefenseShopView shop = Get<DefenseShopView>(world.View, "defenseShopView");
+            DefenseShopView shop = world.Shop;
             CarePackageShopItemView view = type == CarePackageRewardType.Experience ? shop.carePackageExp
                 : type == CarePackageRewardType.Gold ? shop.carePackageGold : shop.carePackageHealth;
 
@@ -169,7 +169,7 @@ namespace LORRETEC.Tests.Level
                 w.RoundsInPeriod = 2;
                 w.CarePackages.Add(new CarePackageDescriptor { goldRewardValue = 100, updateGoldRewardPerRound = 5 });
             });
-            Text amount = Get<DefenseShopView>(world.View, "defenseShopView").carePackageGold.amountText;
+            Text amount = world.Shop.carePackageGold.amountText;
 
             world.PlayWave();
             Assert.Equal("+105", amount.text);
