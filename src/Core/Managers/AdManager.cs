@@ -36,7 +36,7 @@ namespace LORRETEC.Core.Managers
 
         /// <summary>
         /// Rewarded ads ignore the no-ads purchase. In developer mode the callback gets true at
-        /// once; otherwise ShowRewardedVideo receives it.
+        /// once, with no ad ready it gets false at once; otherwise ShowRewardedVideo receives it.
         /// </summary>
         public void ShowRewardedAd(UnityAction<bool> success)
         {
@@ -56,6 +56,8 @@ namespace LORRETEC.Core.Managers
             else
             {
                 AnalyticsManager.LogAdStatus("ShowRewardedAd", "Not_Ready");
+
+                success?.Invoke(false);
             }
         }
 

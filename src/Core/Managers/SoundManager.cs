@@ -414,9 +414,13 @@ namespace LORRETEC.Core.Managers
 				{
 					return 1;
 				}
-				else
+				else if (distance < other.distance)
 				{
 					return -1;
+				}
+				else
+				{
+					return 0;
 				}
 
 			}

@@ -93,6 +93,8 @@ namespace LORRETEC.Core.Managers
 			{
 				case GameTimeType.Pause:
 					return 0f;
+				case GameTimeType.SpeedUp2:
+					return Time.unscaledDeltaTime * 2f;
 				default:
 					break;
 

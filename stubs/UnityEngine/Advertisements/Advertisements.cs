@@ -1,5 +1,6 @@
 // Stand-in for the ad service behind UnityEngine.Advertisements (not the real SDK): once initialised every ad is
-// available and is reported watched to the end at once; shown ads and the consent are kept for tests to read.
+// available, unless a test sets Filled false (the service had no ad to serve), and is reported watched to the end
+// at once; shown ads and the consent are kept for tests to read.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -24,6 +25,8 @@ namespace UnityEngine.Advertisements
 
         public bool? UserConsent { get; private set; }
 
+        public bool Filled { get; set; } = true;
+
         /// <summary>
         /// RewardedVideo or Interstitial, in the order shown.
         /// </summary>
@@ -43,12 +46,12 @@ namespace UnityEngine.Advertisements
 
         public bool IsRewardVideoAvailable()
         {
-            return initialized;
+            return initialized && Filled;
         }
 
         public bool IsInterstitialAvailable()
         {
-            return initialized;
+            return initialized && Filled;
         }
 
         public void ShowRewardedVideo(UnityAction<bool> completeMethod)

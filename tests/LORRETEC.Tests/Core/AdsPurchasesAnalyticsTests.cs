@@ -34,6 +34,21 @@ namespace LORRETEC.Tests.Core
         }
 
         [Fact]
+        public void RewardedAdWithNoneReadyCallsBackWithFailure()
+        {
+            using var world = new TestWorld();
+            GameManager game = CoreGame.Start();
+            Advertisements.Instance.Filled = false;
+            bool? watched = null;
+
+            game.AdManager.ShowRewardedAd(success => watched = success);
+
+            Assert.False(watched);
+            Assert.Empty(Advertisements.Instance.ShownAds);
+            Assert.Equal(new[] { "ShowRewardedAd=Not_Ready" }, Logged("Ad_Status"));
+        }
+
+        [Fact]
         public void InterstitialCallsBackWhenClosed()
         {
             using var world = new TestWorld();

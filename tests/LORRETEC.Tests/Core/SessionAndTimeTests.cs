@@ -84,7 +84,7 @@ namespace LORRETEC.Tests.Core
         [Theory]
         [InlineData(GameTimeType.Normal, 1f, 1f)]
         [InlineData(GameTimeType.Pause, 0f, 0f)]
-        [InlineData(GameTimeType.SpeedUp2, 2f, 1f)]
+        [InlineData(GameTimeType.SpeedUp2, 2f, 2f)]
         public void SetTimeStatusSetsTheTimeScaleTheGameDeltaAndRaisesTheEvent(GameTimeType status, float scale, float deltaPart)
         {
             using var world = new TestWorld();
