@@ -51,6 +51,7 @@ namespace LORRETEC.Game
         private Action<Enemy> diedCallback;
         private Action<int> graveRewardReachedCallback;
         private Vector3 defaultScale;
+        private float scaleFactor = 1f;
         private int waveNumber;
         private float currentDamageWhenEscaped = 0f;
         private int deathReward;
@@ -109,6 +110,7 @@ namespace LORRETEC.Game
 
             int maxWaveNumber = waveNumber - 1;
 
+            scaleFactor = enemyDescriptor.scaleFactor;
             transform.localScale = defaultScale * enemyDescriptor.scaleFactor;
 
             health.ChangeOffset (new Vector3 (healthBarOffset.x, healthBarOffset.y * enemyDescriptor.scaleFactor, healthBarOffset.z));
@@ -358,7 +360,7 @@ namespace LORRETEC.Game
                     RemoveSpeedModificator (activeSpeedModificators[i]);
                 }
             }
-            activeSpeedModificators.RemoveAll (m => m.lifeTime < 0f);
+            activeSpeedModificators.RemoveAll (m => m.lifeTime <= 0f);
         }
 
 
@@ -367,12 +369,12 @@ namespace LORRETEC.Game
         {
             speedModificator.diffValue = Mathf.Clamp (follower.moveSpeed * speedModificator.speedModificator, 0f, follower.moveSpeed);
             follower.moveSpeed = follower.moveSpeed - speedModificator.diffValue;
-            animator.SetFloat (K_SPEED_MULTIPLIER, follower.moveSpeed);
+            animator.SetFloat (K_SPEED_MULTIPLIER, follower.moveSpeed / scaleFactor);
         }
 
         private void RemoveSpeedModificator (EnemySpeedModificator speedModificator)
         {
-            var modificator = activeSpeedModificators.FirstOrDefault (m => m.speedModificator == 1f && m.modificatorId != speedModificator.modificatorId);
+            var modificator = activeSpeedModificators.FirstOrDefault (m => m.speedModificator == 1f && m.modificatorId != speedModificator.modificatorId && m.lifeTime > 0f);
 
             if (modificator != null)
             {
@@ -381,7 +383,7 @@ namespace LORRETEC.Game
             else
             {
                 follower.moveSpeed = follower.moveSpeed + speedModificator.diffValue;
-                animator.SetFloat (K_SPEED_MULTIPLIER, follower.moveSpeed);
+                animator.SetFloat (K_SPEED_MULTIPLIER, follower.moveSpeed / scaleFactor);
             }
         }
 

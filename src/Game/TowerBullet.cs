@@ -136,7 +136,7 @@ namespace LORRETEC.Game
                 foreach (var collider in colliders)
                 {
                     Enemy enemy = collider.GetComponent<Enemy>();
-                    if (enemy != null && enemy != target && collider.gameObject.tag == target.tag) // enemy other
+                    if (enemy != null && enemy != target && collider.gameObject.tag == "Enemy") // enemy other
                     {
                         Vector3 hitDirection = collider.transform.position - bulletTransform.position;
                         ApplyDamage(enemy, hitDirection, bulletTransform.position);

@@ -88,6 +88,7 @@ namespace LORRETEC.Game {
             
             health += regenerateSpeed * maxHealth * Time.deltaTime;
             health = Mathf.Min(health, maxHealth);
+            UpdateHealthUi();
         }
 
         public void Initialize(Action deathCallback) {
@@ -95,6 +96,9 @@ namespace LORRETEC.Game {
             this.deathCallback = deathCallback;
             health = maxHealth;
             shield = maxShield;
+            if (shieldPrefab != null && shield > 0.01f) {
+                shieldPrefab.SetActive(true);
+            }
             UpdateHealthUi();
             if(unitHealthBar != null) {
                 unitHealthBar.UpdateOffset(healthBarOffset);

@@ -66,6 +66,8 @@ namespace LORRETEC.Game {
                 } else {
                     pos = this.transform.position;
                 }
+            } else if (point == Points.Count - 1) {
+                pos = Points.Count > 2 ? Points[point - 1].position + (Points[point - 1].position - Points[point - 2].position) * 0.1f : this.transform.position;
             } else {
                 pos = (Points[point - 1].position + Points[point + 1].position) * 0.5f;
             }

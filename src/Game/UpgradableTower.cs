@@ -105,7 +105,7 @@ namespace LORRETEC.Game {
         }
 
         private void UpdateVisualParts(int level, bool isVisible) {
-            if (upgradesVisualParts == null)
+            if (upgradesVisualParts == null || upgradesVisualParts.Length == 0)
                 return;
 
             // Zabezpieczenie przed wyjściem poza tablicę

@@ -2,7 +2,7 @@
  * Plays a looping 3D ambient sound on this object once the game has finished starting. Start
  * launches a coroutine that waits frame by frame until GameManager reports ready. It then adds and
  * configures an AudioSource and hands the clip to SoundManager to loop. Disabling the object asks
- * SoundManager to stop the loop.
+ * SoundManager to stop the loop, and enabling it again restarts the loop.
  */
 using System.Collections;
 using UnityEngine;
@@ -37,6 +37,12 @@ namespace LORRETEC.Game.Effects
         void Start()
         {
             StartCoroutine(Initialize());
+        }
+
+        private void OnEnable()
+        {
+            if (audioSource != null)
+                SoundManager.PlaySoundLoop(audioSource, audioClip, volume);
         }
 
         private void OnDisable()

@@ -59,7 +59,7 @@ namespace LORRETEC.Game.Effects
                 towerModifiers.canFiring = true;
             }
 
-            if (audioSource.time >= audioSource.clip.length)
+            if (audioSource.time >= audioSource.clip.length || !audioSource.isPlaying)
             {
                 EndEffect();
             }

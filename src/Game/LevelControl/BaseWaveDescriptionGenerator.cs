@@ -75,7 +75,7 @@ namespace LORRETEC.Game.LevelControl
             }
             else
             {
-                int mixableEnemyCount = UnityEngine.Random.Range(minMixableEnemyInGroup, maxMixableEnemyInGroup);
+                int mixableEnemyCount = UnityEngine.Random.Range(minMixableEnemyInGroup, maxMixableEnemyInGroup + 1);
                 List<AvailableEnemy> mixableAvailableEnemy = availableEnemies.Where(e => e.enemyDescriptor.isMixableWithOtherEnemyTypes && (e.enemyDescriptor.allowedPaths & selectedPath.pathType) != 0).ToList();
                 while (squadDescription.enemies.Count < mixableEnemyCount && mixableAvailableEnemy.Any())
                 {
@@ -96,7 +96,7 @@ namespace LORRETEC.Game.LevelControl
         {
             int minCount = Mathf.Min(enemy.enemyDescriptor.minEnemyInGroup, enemy.count);
             int maxCount = Mathf.Min(enemy.enemyDescriptor.maxEnemyInGroup, maxRestriction, enemy.count);
-            int countInSquad = UnityEngine.Random.Range(minCount, maxCount);
+            int countInSquad = UnityEngine.Random.Range(minCount, maxCount + 1);
 
             List<EnemyDescriptor> result = new List<EnemyDescriptor>(countInSquad);
             for (int i = 0; i < countInSquad; i++)

@@ -61,7 +61,7 @@ namespace LORRETEC.Game.LevelControl
 					availableEnemies.Add(new AvailableEnemy
 					{
 						enemyDescriptor = enemies[i],
-						count = Random.Range(enemies[i].minEnemyInWave, enemies[i].maxEnemyInWave)
+						count = Random.Range(enemies[i].minEnemyInWave, enemies[i].maxEnemyInWave + 1)
 					});
 				}
 			}

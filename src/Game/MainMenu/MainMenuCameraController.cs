@@ -228,7 +228,6 @@ namespace LORRETEC.Game.MainMenu {
 
         private void UpdateShake() {          
             if (idleShaker.CurrentState != CameraShakeState.Inactive) {
-                idleShaker.UpdateShake();
                 var wishedPosition = idleShaker.UpdateShake();
                 var eulerAngles = cachedTransform.localEulerAngles;
 
@@ -241,7 +240,6 @@ namespace LORRETEC.Game.MainMenu {
 
             if (moveShaker.CurrentState != CameraShakeState.Inactive) {
                 var wishedPosition = moveShaker.UpdateShake();
-                moveShaker.UpdateShake();
                 cachedTransform.localPosition = wishedPosition;
             } else {
                 cachedTransform.localPosition = Vector3.Lerp(cachedTransform.localPosition, targetLocalPosition, Time.deltaTime * SMOOTH_SPEED);

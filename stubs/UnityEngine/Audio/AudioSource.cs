@@ -1,6 +1,6 @@
 // Stand-in for Unity's audio (not the real engine): no sound is made. An AudioSource keeps its settings and
 // its play state: Play starts the clip from the beginning, time runs on in real time (times the pitch) while it
-// plays, a looping clip wraps, and any other stops at its end with time left at the clip's length. PlayOneShot
+// plays, a looping clip wraps, and any other stops at its end with time back at 0, as Unity reports it. PlayOneShot
 // clips run alongside (PlayingOneShots lists them) until their length has passed. Stop ends everything.
 using System;
 using System.Collections.Generic;
@@ -119,7 +119,7 @@ namespace UnityEngine
             }
             else
             {
-                time = clip.length;
+                time = 0;
                 playing = false;
             }
         }

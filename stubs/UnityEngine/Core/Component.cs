@@ -25,9 +25,10 @@ namespace UnityEngine
             set { if (owner != null) owner.name = value; else base.name = value; }
         }
 
+        /// <summary>Like Unity, reading the tag of a destroyed component throws.</summary>
         public string tag
         {
-            get => owner.tag;
+            get => destroyed ? throw new MissingReferenceException("The object of type " + GetType().Name + " has been destroyed.") : owner.tag;
             set => owner.tag = value;
         }
 

@@ -13,6 +13,11 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     internal sealed class NoCopyAttribute : Attribute { }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public class Object
     {
         private static int nextId;

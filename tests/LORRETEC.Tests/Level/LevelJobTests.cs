@@ -99,7 +99,7 @@ namespace LORRETEC.Tests.Level
 
         internal static EnemyDescriptor Kind(float health, int minWave, int maxWave, AllowedPathType paths) => new EnemyDescriptor
         {
-            health = health, minWaveNumber = minWave, maxWaveNumber = maxWave, minEnemyInWave = 2, maxEnemyInWave = 3,
+            health = health, minWaveNumber = minWave, maxWaveNumber = maxWave, minEnemyInWave = 2, maxEnemyInWave = 2,
             minEnemyInGroup = 1, maxEnemyInGroup = 2, allowedPaths = paths, updateHealthPerWave = 0
         };
 

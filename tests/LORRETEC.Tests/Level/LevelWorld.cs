@@ -302,7 +302,7 @@ namespace LORRETEC.Tests.Level
             var kind = new CampaignEnemyDescriptor
             {
                 enemyPrefab = EnemyPrefab, health = EnemyHealth, movementSpeed = EnemySpeed, damageWhenEscape = DamageWhenEscape, deathReward = DeathReward,
-                graveStoneTapReward = GraveTapReward, count = EnemiesPerWave, minEnemyInGroup = EnemiesPerWave, maxEnemyInGroup = EnemiesPerWave + 1
+                graveStoneTapReward = GraveTapReward, count = EnemiesPerWave, minEnemyInGroup = EnemiesPerWave, maxEnemyInGroup = EnemiesPerWave
             };
             CampaignWaveDescriptionGenerator campaign = new GameObject("CampaignWaves").AddComponent<CampaignWaveDescriptionGenerator>();
             SetGroups(campaign, pathsHolder);

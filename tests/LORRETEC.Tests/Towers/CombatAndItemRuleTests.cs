@@ -127,6 +127,24 @@ namespace LORRETEC.Tests.Towers
         }
 
         [Fact]
+        public void SplashStillHurtsNeighboursWhenTheTargetIsGoneBeforeTheHit()
+        {
+            using var test = new TestWorld();
+            LevelWorld world = Armory(w => w.EnemyHealth = 100);
+            world.PlaceTower(world.Beaker, SquareA);
+            world.View.StartWaveButtonTapped();
+            TowerBullet ball = null;
+            Assert.True(Fight(10, () => (ball = Object.FindObjectOfType<TowerBullet>()) != null
+                && Vector3.Distance(ball.transform.position, ball.GetTarget().GetCenter().position) < 0.8f));
+
+            Object.DestroyImmediate(ball.GetTarget().gameObject);
+            Engine.Step(1f / 30f);
+
+            Assert.False(ball.gameObject.activeSelf);
+            Assert.Contains(world.Enemies, e => e.GetHealth().health == 90f);
+        }
+
+        [Fact]
         public void LaserHitElectrocutesAndHoldsTheEnemy()
         {
             using var test = new TestWorld();
@@ -228,6 +246,24 @@ namespace LORRETEC.Tests.Towers
             Assert.True(RunUntil(() => Object.FindObjectOfType<BarrierDefenceItem>() == null, 5));
             Engine.Step(1f / 30f);
             Assert.All(world.Enemies, e => Assert.Equal(0.3f, e.GetCurrentSpeed(), 3));
+        }
+
+        [Theory]
+        [InlineData(50f, false)]
+        [InlineData(100f, true)]
+        public void SpeedComesBackOnceWhenSlowdownsEndOnAFrameOrTogether(float percent, bool secondStop)
+        {
+            using var test = new TestWorld();
+            LevelWorld world = Armory();
+            world.View.StartWaveButtonTapped();
+            Assert.True(RunUntil(() => world.Enemies.Any(), 10));
+            Enemy enemy = world.Enemies[0];
+
+            enemy.Slowdown("first", percent, 0.5f);
+            if (secondStop) enemy.Slowdown("second", 100f, 0.5f);
+            for (int i = 0; i < 3; i++) Engine.Step(0.25f);
+
+            Assert.Equal(0.3f, enemy.GetCurrentSpeed(), 3);
         }
 
         [Fact]

@@ -9,6 +9,7 @@ using LORRETEC.Game;
 using LORRETEC.Game.Model;
 using LORRETEC.Tests.Level;
 using LORRETEC.Behaviors;
+using LORRETEC.Ui.View.Game;
 using static LORRETEC.Tests.Level.LevelWorld;
 using static LORRETEC.Tests.Towers.TowerJobTests;
 using Object = UnityEngine.Object;
@@ -34,6 +35,22 @@ namespace LORRETEC.Tests.Towers
             world.Buy(item);
             Assert.Equal(20000 - price, world.Controller.Gold);
             Assert.Equal(next, world.Offer(item).price);
+        }
+
+        [Fact]
+        public void ShopIsBuiltAgainAfterAnUpdateWithNoItems()
+        {
+            using var test = new TestWorld();
+            LevelWorld world = Armory();
+            int count = world.Controller.ShopItems.Count;
+
+            world.Shop.UpdateDefenseShopViews(null, world.Controller.CurrentCarePackage, false, 100, 0, 1, true);
+            Engine.Step(1f / 30f);
+            world.View.UpdateView();
+            Engine.Step(1f / 30f);
+
+            Assert.Equal(count, world.Shop.defenseShopItemViews.Count(v => v != null));
+            Assert.Equal(count, Object.FindObjectsOfType<DefenseShopItemView>().Length);
         }
 
         [Theory]
@@ -84,6 +101,22 @@ namespace LORRETEC.Tests.Towers
             Assert.Single(Object.FindObjectsOfType<DefensiveTower>());
             Assert.Equal(ShopItemStatusType.Purchased, world.Offer(world.Tower).status);
             Assert.Equal(535, world.Controller.Gold);
+        }
+
+        [Fact]
+        public void TowerWithNoVisualUpgradePartsIsBuiltAndUpgraded()
+        {
+            using var test = new TestWorld();
+            LevelWorld world = Armory(assets: w =>
+            {
+                w.Tower.movableTowerPrefab.defensiveTowerScript.upgradableTower.upgradesVisualParts = new UpgradableTower.UpgradeVisualParts[0];
+                w.Tower.upgradesInfo.damageUpgrades = new[] { new TowerUpgradeDamage { upgradePrice = 50, damagePerShotBonus = 5 } };
+            });
+            DefensiveTower tower = world.PlaceTower(world.Tower, SquareA);
+            tower.GetComponent<PressGesture>().SimulatePress(ScreenAt(SquareA));
+            world.View.TowerUpgradeDamageButtonTapped();
+
+            Assert.Equal(2, tower.upgradableTower.GetCurrentLevel());
         }
 
         [Fact]

@@ -184,6 +184,7 @@ namespace LORRETEC.Ui.View.Game
             {
                 Destroy(defenseShopItemViews[i].gameObject);
             }
+            defenseShopItemViews = null;
         }
 
         private void CreateItemViews(List<ShopItem> items)

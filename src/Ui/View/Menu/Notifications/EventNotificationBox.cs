@@ -67,6 +67,10 @@ namespace LORRETEC.Ui.View.Menu.Notifications
                 lastUpdateTime = -UPDATE_TIME_RATE;
                 timerOn = true;
             }
+            else
+            {
+                timerOn = false;
+            }
 
             UpdateView();
         }
