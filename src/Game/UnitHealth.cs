@@ -88,7 +88,8 @@ namespace LORRETEC.Game {
             
             health += regenerateSpeed * maxHealth * Time.deltaTime;
             health = Mathf.Min(health, maxHealth);
-            UpdateHealthUi();
+            if (regenerateSpeed > 0)
+                UpdateHealthUi();
         }
 
         public void Initialize(Action deathCallback) {
