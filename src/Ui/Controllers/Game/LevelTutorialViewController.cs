@@ -434,20 +434,20 @@ namespace LORRETEC.Ui.Controllers.Game
                 this.tutorialGrid.EnableFirstPosition();
                 this.defenseShopView.SetupCustomCallbacks(null, null, null);
                 this.defenseShopView.scrollRect.vertical = false;
-                ShopItemInstaller teleport = this.defenseShopView.defenseShopItemViews[SHOP_ITEM_INDEX_FOR_TUTORIAL].shopItemInstaller;
-                teleport.placementStartedAction = (int index) =>
+                ShopItemInstaller installer = this.defenseShopView.defenseShopItemViews[SHOP_ITEM_INDEX_FOR_TUTORIAL].shopItemInstaller;
+                installer.placementStartedAction = (int index) =>
                 {
                     this.HideBackground();
                     this.defenseShopView.placementStartedAction(index);
                 };
-                teleport.placementCompletedAction = (int index, GameObject go) =>
+                installer.placementCompletedAction = (int index, GameObject go) =>
                 {
                     this.defenseShopView.placementCompletedAction(index, go);
                     this.tutorialTower = go;
                     this.NextStep();
                     this.ShowBackground();
                 };
-                teleport.placementAbortedAction = (int index) =>
+                installer.placementAbortedAction = (int index) =>
                 {
                     this.ShowBackground();
                     this.defenseShopView.placementAbortedAction(index);
