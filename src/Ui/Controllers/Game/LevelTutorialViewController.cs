@@ -101,9 +101,9 @@ namespace LORRETEC.Ui.Controllers.Game
         {
             if (this.tutorialInitialized)
             {
-                TouchManager.Instance.PointersRemoved -= new System.EventHandler<PointerEventArgs>(this.PointersRemovedHandler);
-                TouchManager.Instance.PointersReleased -= new System.EventHandler<PointerEventArgs>(this.PointersReleasedHandler);
-                TouchManager.Instance.PointersCancelled -= new System.EventHandler<PointerEventArgs>(this.PointersCancelledHandler);
+                TouchManager.Instance.PointersRemoved -= this.PointersRemovedHandler;
+                TouchManager.Instance.PointersReleased -= this.PointersReleasedHandler;
+                TouchManager.Instance.PointersCancelled -= this.PointersCancelledHandler;
 
                 if (this.lorretecCameraController != null && this.lorretecCameraController.TouchScriptHandler != null)
                 {
@@ -154,9 +154,9 @@ namespace LORRETEC.Ui.Controllers.Game
             this.lorretecCameraController.TouchScriptHandler.pressGesture.Pressed += this.PressGestureHandler;
             this.lorretecCameraController.TouchScriptHandler.releaseGesture.Released += this.ReleaseGestureHandler;
 
-            TouchManager.Instance.PointersRemoved += new System.EventHandler<PointerEventArgs>(this.PointersRemovedHandler);
-            TouchManager.Instance.PointersReleased += new System.EventHandler<PointerEventArgs>(this.PointersReleasedHandler);
-            TouchManager.Instance.PointersCancelled += new System.EventHandler<PointerEventArgs>(this.PointersCancelledHandler);
+            TouchManager.Instance.PointersRemoved += this.PointersRemovedHandler;
+            TouchManager.Instance.PointersReleased += this.PointersReleasedHandler;
+            TouchManager.Instance.PointersCancelled += this.PointersCancelledHandler;
 
             this.uiStandardLayer = this.lorretecCameraController.GetComponentsInChildren<StandardLayer>()[1];
             this.tutorialStepsActivators = new Action<bool>[]
