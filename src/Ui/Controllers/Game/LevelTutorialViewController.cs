@@ -247,11 +247,11 @@ namespace LORRETEC.Ui.Controllers.Game
 
                 if (enableUi)
                 {
-                    this.uiStandardLayer.LayerMask = (LayerMask)(this.uiStandardLayer.LayerMask | (1 << uiLayer));
+                    this.uiStandardLayer.LayerMask = this.uiStandardLayer.LayerMask | (1 << uiLayer);
                 }
                 else
                 {
-                    this.uiStandardLayer.LayerMask = (LayerMask)(this.uiStandardLayer.LayerMask & ~(1 << uiLayer));
+                    this.uiStandardLayer.LayerMask = this.uiStandardLayer.LayerMask & ~(1 << uiLayer);
                 }
             }
         }

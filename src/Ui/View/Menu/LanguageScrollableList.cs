@@ -32,7 +32,7 @@ namespace LORRETEC.Ui.View.Menu
         
         public float GetNormalizePositionForItem(RectTransform item)
         {
-            var value = item.transform.GetSiblingIndexActive() / ((float)scrollRect.content.transform.GetChildCountActive() - 1f);
+            var value = item.transform.GetSiblingIndexActive() / (scrollRect.content.transform.GetChildCountActive() - 1f);
             
             value = Mathf.Clamp01(value);
 
