@@ -137,7 +137,7 @@ namespace LORRETEC.Ui.Controllers.Game
                 this.isShopOpen);
 
             this.goldText.text = this.gameController.Gold.ToString();
-            this.playerHealthView.SetHealth(this.gameController.Health / 100f);
+            this.playerHealthView.SetHealth(this.gameController.Health / GameLevelController.MAX_HEALTH);
 
             this.roundLabelText.text = ScriptLocalization.ROUND;
             this.roundNumberText.text = this.gameController.GameMode == GameModeType.Survival ?

@@ -156,7 +156,7 @@ namespace LORRETEC.Ui.View.Game
 
             if (view.gameObject.activeInHierarchy)
             {
-                view.animator.SetBool("focus", focusAnimation);
+                view.animator.SetBool(CarePackageShopItemView.K_FOCUS, focusAnimation);
             } 
         }
 
