@@ -126,11 +126,11 @@ namespace LORRETEC.Ui.Controllers.Menu
         {
             // percentageIncreasePerLevel is a float, so the division is not truncated. For
             // example, 3 percent at level 7 gives 1 + 21/100 = 1.21.
-            float constant = 1 + percentageIncreasePerLevel * DataManager.PlayerData.GetLevel() / 100;
+            float levelFactor = 1 + percentageIncreasePerLevel * DataManager.PlayerData.GetLevel() / 100;
             // Rounds to the nearest whole amount. For example, 100 gold at a factor of 1.21
             // becomes 121.
-            currentGoldReward = Mathf.RoundToInt(goldReward * constant);
-            currentExpReward = Mathf.RoundToInt(expReward * constant);
+            currentGoldReward = Mathf.RoundToInt(goldReward * levelFactor);
+            currentExpReward = Mathf.RoundToInt(expReward * levelFactor);
             // Health packs are passed through unscaled, whatever the player's level.
             currentHealthPackAmountReward = healthReward;
         }
