@@ -217,7 +217,7 @@ namespace LORRETEC.Ui.Controllers.Menu
         {
             // The ad manager reports a success flag. Only success doubles the rewards, while
             // failure is logged and leaves the amounts unchanged.
-            AdManager.ShowRewardedAd(new UnityAction<bool>((bool success) =>
+            AdManager.ShowRewardedAd(success =>
             {
                 if (success)
                 {
@@ -228,7 +228,7 @@ namespace LORRETEC.Ui.Controllers.Menu
                 {
                     AnalyticsManager.LogAdStatus("DailyReward_ShowRewardedAd", "Failed");
                 }
-            }));
+            });
         }
 
         public void GetRewardButtonTapped()
