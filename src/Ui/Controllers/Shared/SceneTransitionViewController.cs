@@ -45,8 +45,8 @@ namespace LORRETEC.Ui.Controllers.Shared
 
         public void ChangeAlpha(float alpha)
         {
-            var newColor = curtain.color;
-            curtain.color = new Color(newColor.r, newColor.g, newColor.b, alpha);
+            var currentColor = curtain.color;
+            curtain.color = new Color(currentColor.r, currentColor.g, currentColor.b, alpha);
         }
 
         private void Animate(float from, float to)
