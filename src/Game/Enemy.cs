@@ -420,7 +420,7 @@ namespace LORRETEC.Game
         private void StartElectrocutedEffect (float duration)
         {
             animator.SetBool (K_ELECTROCUTED, true);
-            var effect = GetOrCreateActiveEnemyEffect (EnemyEffectType.Electrocuted, duration, true);
+            GetOrCreateActiveEnemyEffect (EnemyEffectType.Electrocuted, duration, true);
             StartElectricVfx ();
         }
 
@@ -439,7 +439,7 @@ namespace LORRETEC.Game
                 enemySoundEffects.PlayTextingSound ();
             }
             animator.SetBool (K_TEXTING, true);
-            var effect = GetOrCreateActiveEnemyEffect (EnemyEffectType.Texting, duration, true);
+            GetOrCreateActiveEnemyEffect (EnemyEffectType.Texting, duration, true);
         }
 
         //INFO: Останавливает эффект texting
@@ -451,7 +451,7 @@ namespace LORRETEC.Game
         //INFO: Запускает эффект смога (яда)
         private void StartSmokePuffsEffect (float duration)
         {
-            var effect = GetOrCreateActiveEnemyEffect (EnemyEffectType.SmokePuffs, duration, false);
+            GetOrCreateActiveEnemyEffect (EnemyEffectType.SmokePuffs, duration, false);
             StartSmokePuffsVfx ();
         }
 
