@@ -108,18 +108,18 @@ namespace LORRETEC.Game
             this.targetReachedCallback = targetReachedCallback;
             this.graveRewardReachedCallback = graveRewardReachedCallback;
 
-            int maxWaveNumber = waveNumber - 1;
+            int passedWaves = waveNumber - 1;
 
             scaleFactor = enemyDescriptor.scaleFactor;
             transform.localScale = defaultScale * enemyDescriptor.scaleFactor;
 
             health.ChangeOffset (new Vector3 (healthBarOffset.x, healthBarOffset.y * enemyDescriptor.scaleFactor, healthBarOffset.z));
-            health.maxHealth = (enemyDescriptor.health + enemyDescriptor.health * enemyDescriptor.updateHealthPerWave * maxWaveNumber) * healthMultiplier;
+            health.maxHealth = (enemyDescriptor.health + enemyDescriptor.health * enemyDescriptor.updateHealthPerWave * passedWaves) * healthMultiplier;
             health.regenerateSpeed = enemyDescriptor.regenerationSpeedPercent / 100f;
             health.shield = 0f;
 
             //INFO: Увеличиваем скорость движения монстра в зависимости от текущей волны
-            float moveSpeed = (enemyDescriptor.movementSpeed + enemyDescriptor.updateSpeedPerWave * maxWaveNumber * enemyDescriptor.movementSpeed) / follower.moveSpeedMultiplier;
+            float moveSpeed = (enemyDescriptor.movementSpeed + enemyDescriptor.updateSpeedPerWave * passedWaves * enemyDescriptor.movementSpeed) / follower.moveSpeedMultiplier;
             animator.SetFloat (K_SPEED_MULTIPLIER, moveSpeed / enemyDescriptor.scaleFactor);
             follower.moveSpeed = moveSpeed;
             follower.StartMovement (path, PathComplitedCallback);
@@ -129,7 +129,7 @@ namespace LORRETEC.Game
             animator.SetBool (K_WALKING, follower.canMove);
 
             //INFO: Устанавливаем урон, который зомби нанесет при пробежке
-            currentDamageWhenEscaped = enemyDescriptor.damageWhenEscape + enemyDescriptor.updateDamagePerWave * maxWaveNumber * enemyDescriptor.damageWhenEscape;
+            currentDamageWhenEscaped = enemyDescriptor.damageWhenEscape + enemyDescriptor.updateDamagePerWave * passedWaves * enemyDescriptor.damageWhenEscape;
 
             deathReward = GameplayEvents.doubleIncomes.GetGoldIncome (enemyDescriptor.deathReward);
             graveStoneTapReward = GameplayEvents.doubleIncomes.GetGoldIncome (enemyDescriptor.graveStoneTapReward);
@@ -520,15 +520,15 @@ namespace LORRETEC.Game
         }
 
         //INFO: Возвращает активный эффект указанного типа или создает новый
-        private ActiveEnemyEffect GetOrCreateActiveEnemyEffect (EnemyEffectType effectTypem, float duration, bool blocksMovement)
+        private ActiveEnemyEffect GetOrCreateActiveEnemyEffect (EnemyEffectType effectType, float duration, bool blocksMovement)
         {
-            var activeEffect = currentEffects.FirstOrDefault (e => e.effect == effectTypem);
+            var activeEffect = currentEffects.FirstOrDefault (e => e.effect == effectType);
 
             if (activeEffect == null)
             {
                 activeEffect = new ActiveEnemyEffect ()
                 {
-                    effect = effectTypem,
+                    effect = effectType,
                     lifeTime = duration,
                     blocksMovement = blocksMovement,
                 };
