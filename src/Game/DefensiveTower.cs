@@ -294,10 +294,10 @@ namespace LORRETEC.Game
             enemies.Clear();
             // Returns every collider in range, so each one is filtered by component, tag, move
             // type, whether it is alive and whether it can be seen.
-            var orbits = Physics.OverlapSphere(head.position, attackRange);
-            for (int i = 0; i < orbits.Length; i++)
+            var colliders = Physics.OverlapSphere(head.position, attackRange);
+            for (int i = 0; i < colliders.Length; i++)
             {
-                var enemy = orbits[i].gameObject.GetComponent<Enemy>();
+                var enemy = colliders[i].gameObject.GetComponent<Enemy>();
                 if (enemy == null)
                 {
                     continue;
@@ -308,7 +308,7 @@ namespace LORRETEC.Game
                     !enemy.GetHealth().IsDead &&
                     CanSeeTarget(enemy))
                 {
-                    enemies.Add(orbits[i].gameObject.GetComponent<Enemy>());
+                    enemies.Add(colliders[i].gameObject.GetComponent<Enemy>());
                 }
             }
         }
