@@ -58,7 +58,7 @@ namespace LORRETEC.Game {
             movableTower.Repositioning();
             TransformStartedEvent();
             Vector3 snappedPosition;
-            bool canBePlaced = IsTowerCanBePlacedHere(new Vector3(movableTower.cachedTransform.position.x + MOVING_OFFSET.x,
+            IsTowerCanBePlacedHere(new Vector3(movableTower.cachedTransform.position.x + MOVING_OFFSET.x,
                     movableTower.cachedTransform.position.y, movableTower.cachedTransform.position.z + MOVING_OFFSET.y),
                 out snappedPosition);
             return snappedPosition;
