@@ -136,11 +136,11 @@ namespace LORRETEC.Game {
         private bool IsTowerCanBePlacedHere(Vector3 newPosition, out Vector3 snappedPosition) {
             int foundPlacesCount = -1;
             for (int i = 0; i < freeTowerPlaces.Length; i++) {
-                float squreDistance = (newPosition - freeTowerPlaces[i].cachedTransform.position).sqrMagnitude;
-                if (squreDistance < SQUARE_SNAPPING_DISTANCE) {
+                float squareDistance = (newPosition - freeTowerPlaces[i].cachedTransform.position).sqrMagnitude;
+                if (squareDistance < SQUARE_SNAPPING_DISTANCE) {
                     foundPlacesCount++;
                     nearestPlaces[foundPlacesCount] = freeTowerPlaces[i];
-                    nearestPlacesDistances[foundPlacesCount] = squreDistance;
+                    nearestPlacesDistances[foundPlacesCount] = squareDistance;
                     if (foundPlacesCount == NEAREST_PLACES_COUNT - 1) {
                         break;
                     }
@@ -162,8 +162,8 @@ namespace LORRETEC.Game {
                 // Trying to combine a new square from the two nearest places
                 if (foundPlacesCount > SQUARE_POINTS_COUNT) {
                     for (int i = 1; i <= SQUARE_POINTS_COUNT; i++) {
-                        int foundTTempSqareIndexes = TryToCompleteSquare(nearestPlaces[0], nearestPlaces[i], foundPlacesCount);
-                        if (foundTTempSqareIndexes > 2) {
+                        int foundTempSquareIndexes = TryToCompleteSquare(nearestPlaces[0], nearestPlaces[i], foundPlacesCount);
+                        if (foundTempSquareIndexes > 2) {
                             squarePlaces[0] = nearestPlaces[0];
                             squarePlaces[1] = nearestPlaces[i];
                             if (tempSquareIndexes[0] != TEMP_INDEX_EMPTY && tempSquareIndexes[1] != TEMP_INDEX_EMPTY) {
