@@ -39,7 +39,7 @@ namespace LORRETEC.Game
             slowEffectId = string.Format("{0}-{1}-{2}", gameObject.name, gameObject.name.GetHashCode(), Time.time);
             zombiesLeft = (int)descriptor.GetItemPower(itemLevel);
 
-            float scaleChangeByZombie = (float)(1.0 / ((double)zombiesLeft * 1.1));
+            float scaleChangeByZombie = (float)(1.0 / (zombiesLeft * 1.1));
             scalePerZombie = new Vector3(scaleChangeByZombie, 0, scaleChangeByZombie);
             targetScale = currentView.transform.localScale;
         }

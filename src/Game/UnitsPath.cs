@@ -135,7 +135,7 @@ namespace LORRETEC.Game {
                 int p3 = Mathf.Clamp(this.reversed ? subId - 1 : subId + 1, 0, Points.Count - 1);
 
                 for (int j = 1; j < sample; j++) {
-                    points.Add(PointOnCurve(Points[p0].position, Points[p1].position, Points[p2].position, Points[p3].position, (float)(1.0f / sample) * (j)));
+                    points.Add(PointOnCurve(Points[p0].position, Points[p1].position, Points[p2].position, Points[p3].position, (1.0f / sample) * j));
                 }
                 points.Add(Points[subId].position);
             }
