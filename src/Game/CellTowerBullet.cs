@@ -82,14 +82,14 @@ namespace LORRETEC.Game
                 targetPosition = target.GetCenter().position;
             }
 
-            var newPartitclesCount = bulletParticleSystem.GetParticles(particles);
+            var particlesCount = bulletParticleSystem.GetParticles(particles);
 
-            if (newPartitclesCount == 0 && !bulletParticleSystem.isPlaying)
+            if (particlesCount == 0 && !bulletParticleSystem.isPlaying)
             {
                 DestroyBullet();
             }
 
-            for (var i = 0; i < newPartitclesCount; i++)
+            for (var i = 0; i < particlesCount; i++)
             {
                 var particle = particles[i];
 
@@ -109,7 +109,7 @@ namespace LORRETEC.Game
                 particles[i] = particle;
             }
 
-            bulletParticleSystem.SetParticles(particles, newPartitclesCount);
+            bulletParticleSystem.SetParticles(particles, particlesCount);
         }
 
         void Hit()
@@ -139,10 +139,10 @@ namespace LORRETEC.Game
                 return;
             }
 
-            UnitHealth h = enemy.GetHealth();
-            if (h != null)
+            UnitHealth enemyHealth = enemy.GetHealth();
+            if (enemyHealth != null)
             {
-                h.ApplyDamage(damage, Vector3.zero);
+                enemyHealth.ApplyDamage(damage, Vector3.zero);
             }
         }
 

@@ -78,9 +78,9 @@ namespace LORRETEC.Game {
             Vector3 lookAt = target.GetCenter().position - spawnPoint.position;
             lookAt.y *= TARGET_HEIGHT_DIFFERENCE_COEF;
 
-            float AngleDiff = Vector3.Angle(lookAt, spawnPoint.forward);
+            float angleDiff = Vector3.Angle(lookAt, spawnPoint.forward);
 
-            if (AngleDiff < maxPossibleAngleBetweenTarget && Time.time >= lastFireTime + 1f / frequency) {
+            if (angleDiff < maxPossibleAngleBetweenTarget && Time.time >= lastFireTime + 1f / frequency) {
                 lastFireTime = Time.time;
                 if (!withoutShootingAnimation) {
                     weaponTowerAnimator.SetTrigger(K_SHOOT);

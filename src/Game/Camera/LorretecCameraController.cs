@@ -231,11 +231,11 @@ namespace LORRETEC.Game.Camera
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit))
             {
-                var tapteable = hit.transform.gameObject.GetComponent<TouchListener>();
+                var touchListener = hit.transform.gameObject.GetComponent<TouchListener>();
 
-                if (tapteable != null)
+                if (touchListener != null)
                 {
-                    tapteable.OnTap();
+                    touchListener.OnTap();
                 }
             }
         }
