@@ -30,7 +30,7 @@ namespace LORRETEC.Game.Commands
         public override void Execute()
         {
             SoundManager.PlayUISound(towerPowerAudio, true);
-            towerModifiers.powerModificator = GetPowerModificaor();
+            towerModifiers.powerModificator = GetPowerModificator();
             towerModifiers.roundLeft = 1;
         }
 
@@ -43,7 +43,7 @@ namespace LORRETEC.Game.Commands
         /// The value comes from the descriptor for this id, at the item level that matches the
         /// player's level.
         /// </summary>
-        private float GetPowerModificaor()
+        private float GetPowerModificator()
         {
             var descriptor = DataManager.GetDefenseItemDescriptor(id);
             return descriptor.GetItemPower(descriptor.GetItemLevel(DataManager.PlayerData.GetLevel()));
