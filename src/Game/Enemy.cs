@@ -44,7 +44,7 @@ namespace LORRETEC.Game
 
         private UnitHealth health;
         private PathFollower follower;
-        private LORRETEC.Game.Effects.EnemyDeathAnimation enemyDeathAnimation;
+        private EnemyDeathAnimation enemyDeathAnimation;
         private Collider enemyCollider;
         private Transform enemyCenter;
         private Action<Enemy> targetReachedCallback;
