@@ -79,10 +79,10 @@ namespace LORRETEC.Game.Effects
             if (nextGroanTimer <= 0)
             {
                 // Воспроизводим случайный стон
-                float groanLenght = PlayGroanSound();
+                float groanLength = PlayGroanSound();
 
                 // Устанавливаем случайный интервал до следующего стона
-                nextGroanTimer = groanLenght + Random.Range(MIN_GROAN_INTERVAL, MAX_GROAN_INTERVAL);
+                nextGroanTimer = groanLength + Random.Range(MIN_GROAN_INTERVAL, MAX_GROAN_INTERVAL);
             }
             else
             {
