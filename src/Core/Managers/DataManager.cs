@@ -112,7 +112,7 @@ namespace LORRETEC.Core.Managers
         public void SavePlayerData()
         {
             var serializedDATA = JsonSerializer.Serialize(this.playerData, false);
-            PlayerPrefs.SetString("Player_Data_Key_v1", serializedDATA);
+            PlayerPrefs.SetString(PlayerData.PLAYER_DATA_KEY, serializedDATA);
             PlayerPrefs.Save();
         }
 
@@ -181,7 +181,7 @@ namespace LORRETEC.Core.Managers
 
         private void LoadPlayerData()
         {
-            var serializedDATA = PlayerPrefs.GetString("Player_Data_Key_v1");
+            var serializedDATA = PlayerPrefs.GetString(PlayerData.PLAYER_DATA_KEY);
             if (string.IsNullOrEmpty(serializedDATA))
             {
                 this.playerData = PlayerData.CreateDefaultPlayerData();
