@@ -52,11 +52,11 @@ namespace LORRETEC.Core.Models.GameplayEvents
 
         private bool IsAvailableInRound(int round)
         {
-            if (roundAfter != -1)
+            if (roundAfter != RESTRICTION_DISABLED)
                 if (round > roundAfter)
                     return true;
 
-            if (roundBefore != -1)
+            if (roundBefore != RESTRICTION_DISABLED)
                 if (round < roundBefore)
                     return true;
 
@@ -68,7 +68,7 @@ namespace LORRETEC.Core.Models.GameplayEvents
 
         private bool ShouldBeSpawned(int goldenGraveSpawned, int goldenGraveSpawnedInCurrentWave, int totalZombiesInWave, int totalKilledZombiesInCurrentWave)
         {
-            if (numberPerRound != -1)
+            if (numberPerRound != RESTRICTION_DISABLED)
             {
 
                 float numberMax = (float)totalZombiesInWave / (float)numberPerRound;
