@@ -77,8 +77,7 @@ namespace LORRETEC.Core.Models.GameplayEvents
 
                 if (goldenGraveSpawnedInCurrentWave < currentnumber)
                 {
-                    float c = Random.Range(0f, 1f);
-                    return (c <= currentnumber - goldenGraveSpawnedInCurrentWave);
+                    return Random.Range(0f, 1f) <= currentnumber - goldenGraveSpawnedInCurrentWave;
                 }
 
                 return false;
