@@ -25,10 +25,10 @@ namespace LORRETEC.Core.Models
             levelGameplayData = new LevelGameplayData();
         }
 
-        public void StartNewLevel(int levelNumber, GameDifficultyType gameeDifficulty, GameModeType gameMode)
+        public void StartNewLevel(int levelNumber, GameDifficultyType gameDifficulty, GameModeType gameMode)
         {
             this.currentLevel = levelNumber;
-            this.currentDifficulty = gameeDifficulty;
+            this.currentDifficulty = gameDifficulty;
             this.gameMode = gameMode;
             this.levelRestarted = false;
         }
