@@ -241,9 +241,9 @@ namespace LORRETEC.Core.Managers
 
         }
 
-        public void PausedTimes(int puses)
+        public void PausedTimes(int pauses)
         {
-            if (puses >= 5)
+            if (pauses >= 5)
             {
                 СompleteAchievement(TAKING_A_BREAK_5);
             }
@@ -281,9 +281,9 @@ namespace LORRETEC.Core.Managers
             }
         }
 
-        public void CoinsEarned(int ernedCoins)
+        public void CoinsEarned(int earnedCoins)
         {
-            if (ernedCoins >= TOWER_SHOT_COUNT)
+            if (earnedCoins >= TOWER_SHOT_COUNT)
             {
                 СompleteAchievement(COINS_1000000_IN_ONE_LEVEL);
             }
