@@ -185,7 +185,7 @@ namespace LORRETEC.Core.Managers
 
         public void CompleteLevel(int level, LORRETEC.Core.Models.GameDifficultyType gameDifficulty)
         {
-            СompleteAchievement(string.Format(COMPLETE_LEVEL_TEMPLATE, level, GetdDifficultyPart(gameDifficulty)));
+            СompleteAchievement(string.Format(COMPLETE_LEVEL_TEMPLATE, level, GetDifficultyPart(gameDifficulty)));
         }
 
         public void CompleteCampaignMode()
@@ -400,15 +400,15 @@ namespace LORRETEC.Core.Managers
 
         private string GetLeaderboardForLevel(int level, LORRETEC.Core.Models.GameDifficultyType gameDifficulty)
         {
-            return string.Format(LEVEL_LEADERBOARD_TEMPLATE, level, GetdDifficultyPart(gameDifficulty));
+            return string.Format(LEVEL_LEADERBOARD_TEMPLATE, level, GetDifficultyPart(gameDifficulty));
         }
 
         private string GetMainLeaderboard(LORRETEC.Core.Models.GameDifficultyType gameDifficulty)
         {
-            return string.Format(SCHOOL_DEFENDER, GetdDifficultyPart(gameDifficulty));
+            return string.Format(SCHOOL_DEFENDER, GetDifficultyPart(gameDifficulty));
         }
 
-        private string GetdDifficultyPart(LORRETEC.Core.Models.GameDifficultyType gameDifficulty)
+        private string GetDifficultyPart(LORRETEC.Core.Models.GameDifficultyType gameDifficulty)
         {
             switch (gameDifficulty)
             {
