@@ -360,7 +360,7 @@ namespace LORRETEC.Core.Managers
 		/// <summary>
 		/// обновить массив дистанций до источников звуков, хождения зомби для этого класса
 		/// </summary>
-		void UpdateSptesAudioSourceDistances()
+		void UpdateStepsAudioSourceDistances()
 		{
 			Vector3 listenerPos = CurrentAudioListener.transform.position;
 			for (int i = 0; i < stepsAudioSourceDistances.Count; i++)
@@ -377,7 +377,7 @@ namespace LORRETEC.Core.Managers
 
 			while (true)
 			{
-				UpdateSptesAudioSourceDistances();
+				UpdateStepsAudioSourceDistances();
 				yield return stepsAudioSourceCoroutineTimer;
 			}
 		}
