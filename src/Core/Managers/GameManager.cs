@@ -223,10 +223,10 @@ namespace LORRETEC.Core.Managers
             {
                 // At least one day since lastPlayedDay, at either session start or session end,
                 // advances the streak. If lastPlayedDay was 0.6 days before the start and the app
-                // stops 0.5 days later, daySpan2 is 1.1, so the count goes up on stop.
-                double daySpan2 = (endSession - DataManager.PlayerData.lastPlayedDay).TotalDays;
+                // stops 0.5 days later, daysSpanAtEnd is 1.1, so the count goes up on stop.
+                double daysSpanAtEnd = (endSession - DataManager.PlayerData.lastPlayedDay).TotalDays;
 
-                if (daysSpan >= 1 || daySpan2 >= 1)
+                if (daysSpan >= 1 || daysSpanAtEnd >= 1)
                 {
                     // lastPlayedDay moves to the session end, so the next day is counted from
                     // there. Achievements receive the new count plus one.
