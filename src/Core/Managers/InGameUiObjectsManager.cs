@@ -84,9 +84,9 @@ namespace LORRETEC.Core.Managers
         #region Private
         private void UpdateUiObjects()
         {
-            foreach(var uiOject in this.uiObjects)
+            foreach(var uiObject in this.uiObjects)
             {
-                UpdateUiObject(uiOject);
+                UpdateUiObject(uiObject);
             }
             uiObjects.Sort((x, y) => x.depth.CompareTo(y.depth));
             for (int i = 0; i < uiObjects.Count; i++)
