@@ -208,8 +208,7 @@ namespace LORRETEC.Core.Managers
         private void CheckAndUpdateDaysInARow(DateTime startSession, DateTime endSession)
         {
             // Spans count elapsed 24-hour periods since lastPlayedDay, not calendar days.
-            TimeSpan days = startSession - DataManager.PlayerData.lastPlayedDay;
-            double daysSpan = days.TotalDays;
+            double daysSpan = (startSession - DataManager.PlayerData.lastPlayedDay).TotalDays;
 
             // More than 2 days since the last counted day, for example 2.5, resets the streak to 0
             // and makes the daily reward available again.
