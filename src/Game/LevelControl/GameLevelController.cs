@@ -1379,7 +1379,7 @@ namespace LORRETEC.Game.LevelControl
                 shopItem.price = Mathf.Clamp(
                     Mathf.RoundToInt(shopItem.price * raisingPriceCoefficient),
                     0,
-                    shopItem.itemType == ShopItemType.Tower ? 9999 : 999);
+                    shopItem.itemType == ShopItemType.Tower ? TowerDescriptor.MAX_PRICE : DefenseItemDescriptor.MAX_PRICE);
                 // A free level-1 item stays at 0 after multiplying, so its stored real price is
                 // restored; a free item that originally cost 50 costs 50 from then on.
                 if (shopItem.price == 0 && startingPricesForFreeItems.ContainsKey(shopItem))
