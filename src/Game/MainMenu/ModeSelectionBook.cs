@@ -79,7 +79,7 @@ namespace LORRETEC.Game.MainMenu {
         private float GetCampaignProgress() {
             var progress = 0.0f;
 
-            var levelCount = 13;
+            var levelCount = SceneNames.MAX_CAMPAIGN_LEVEL;
             var perLevel = 1.0f / levelCount;
 
             for (int i = 1; i <= levelCount; i++) {

@@ -50,8 +50,7 @@ namespace LORRETEC.Game.MainMenu
             var controller = item.gameObject.GetComponent<DebugInfoViewController>();
 
             var nextLevel = 0;
-            var numLevels = 13;
-            for (var i = 1; i <= numLevels; i++)
+            for (var i = 1; i <= SceneNames.MAX_CAMPAIGN_LEVEL; i++)
             {
                 if (DataManager.PlayerData.GetCampaignLevelStatus(i) == CampaignLevelStatusType.Locked)
                 {
