@@ -179,7 +179,7 @@ namespace LORRETEC.Game.MainMenu
             // waits another 0.5 s.
             levelPhoto.StartAnimation(() =>
             {
-                cameraController.SetZoomSpeed(6f);
+                cameraController.SetZoomSpeed(MainMenuCameraController.LEVEL_TRANSITION_ZOOM_SPEED);
                 cameraController.ZoomValue = 1f;
 
                 this.CallbackAfterDelay(() =>
