@@ -1041,7 +1041,7 @@ namespace LORRETEC.Game.LevelControl
         {
             Pause(false);
             NavigationManager.HideNavigationItem(view.GetNavigationItem());
-            NavigationManager.LoadScene("MainMenu", SceneTransitionType.FadeInOut);
+            NavigationManager.LoadScene(SceneNames.MAIN, SceneTransitionType.FadeInOut);
         }
         /// <summary>
         /// On the last campaign level, while the bonus is unclaimed, the campaign-complete popup is
@@ -1089,7 +1089,7 @@ namespace LORRETEC.Game.LevelControl
                 
                 DataManager.PlayerSessionData.currentLevel = nextLevelNumber;
                 AnalyticsManager.LogScreen("CampaignLevelInfo");
-                NavigationManager.LoadScene("CampaignLevelInfo", SceneTransitionType.FadeInOut);
+                NavigationManager.LoadScene(SceneNames.CAMPAIGN_LEVEL_INFO, SceneTransitionType.FadeInOut);
             }
         }
 

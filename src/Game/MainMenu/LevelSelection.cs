@@ -165,7 +165,7 @@ namespace LORRETEC.Game.MainMenu
         {
             // Campaign always goes to one shared info scene, while survival uses the level's own
             // scene name.
-            string level = mode == GameModeType.Campaign ? "CampaignLevelInfo" : SceneNames.GetLevelSceneNameForSurvival(levelPhoto.levelNumber);
+            string level = mode == GameModeType.Campaign ? SceneNames.CAMPAIGN_LEVEL_INFO : SceneNames.GetLevelSceneNameForSurvival(levelPhoto.levelNumber);
             levelPhoto.difficultyMenu.Hide();
 
             // Session and player data are prepared before the animation starts, so they are set by

@@ -30,7 +30,7 @@ namespace LORRETEC.Game.Scenes
 			SolteRiaLogoViewController viewController = navigationItem.gameObject.GetComponent<SolteRiaLogoViewController>();
 			viewController.SetControllerData(navigationItem, () =>
 			{
-				NavigationManager.LoadScene("MainMenu", SceneTransitionType.FadeInOut);
+				NavigationManager.LoadScene(SceneNames.MAIN, SceneTransitionType.FadeInOut);
 			});
 		}
 
