@@ -74,9 +74,9 @@ namespace LORRETEC.Game.Scenes
             ObjectPoolManager.CreatePool(commonPrefabs.musicDefenseItemSequence.gameObject, 1);
 
             // Enemies
-            foreach (var enemies in enemiesObjectPoolRequirements)
+            foreach (var requirement in enemiesObjectPoolRequirements)
             {
-                ObjectPoolManager.CreatePool(enemies.Key.gameObject, enemies.Value);
+                ObjectPoolManager.CreatePool(requirement.Key.gameObject, requirement.Value);
             }
 
             // Towers
@@ -125,15 +125,15 @@ namespace LORRETEC.Game.Scenes
             {
                 waveRequirements.Clear();
 
-                foreach (var enemies in wave.enemies)
+                foreach (var enemy in wave.enemies)
                 {
-                    if (waveRequirements.ContainsKey(enemies.enemyPrefab))
+                    if (waveRequirements.ContainsKey(enemy.enemyPrefab))
                     {
-                        waveRequirements[enemies.enemyPrefab] += enemies.count;
+                        waveRequirements[enemy.enemyPrefab] += enemy.count;
                     }
                     else
                     {
-                        waveRequirements.Add(enemies.enemyPrefab, enemies.count);
+                        waveRequirements.Add(enemy.enemyPrefab, enemy.count);
                     }
                 }
 
