@@ -213,8 +213,8 @@ namespace LORRETEC.Game.MainMenu {
             }
         }
 
-        private float NormalizeАngle(float angel) {
-            return MathHelper.NormalizeАngle(angel);
+        private float NormalizeАngle(float angle) {
+            return MathHelper.NormalizeАngle(angle);
         }
 
         private void UpdateZoom() {

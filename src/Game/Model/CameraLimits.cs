@@ -35,16 +35,16 @@ namespace LORRETEC.Game.Model
             return Mathf.Clamp(y, minVerticalValue, maxVerticalValue);
         }
 
-        private float CheckAngle(float angel, float min, float max)
+        private float CheckAngle(float angle, float min, float max)
         {
             if (min < max)
             {
-                return Mathf.Clamp(angel, min, max);
+                return Mathf.Clamp(angle, min, max);
             }
 
-            if (angel > max && angel < min)
+            if (angle > max && angle < min)
             {
-                if ((min + max) / 2 > angel)
+                if ((min + max) / 2 > angle)
                 {
                     return max;
                 }
@@ -52,7 +52,7 @@ namespace LORRETEC.Game.Model
                 return min;
             }
 
-            return angel;
+            return angle;
         }
     }
 }
