@@ -284,10 +284,10 @@ namespace LORRETEC.Game.MainMenu {
 
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit)) {
-                var tapteable = hit.transform.gameObject.GetComponent<TouchListener>();
+                var touchListener = hit.transform.gameObject.GetComponent<TouchListener>();
 
-                if (tapteable != null) {
-                    tapteable.OnTap();
+                if (touchListener != null) {
+                    touchListener.OnTap();
                 }
             }
         }
