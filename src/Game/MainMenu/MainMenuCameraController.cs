@@ -255,15 +255,13 @@ namespace LORRETEC.Game.MainMenu {
 
                 var rotation = cachedTransform.rotation.eulerAngles;
 
-                var newRotation = Quaternion.Euler(rotation.x + delta.y, rotation.y - delta.x, 0);
-                cachedTransform.rotation = newRotation;
+                cachedTransform.rotation = Quaternion.Euler(rotation.x + delta.y, rotation.y - delta.x, 0);
             }
 
             if (cameraBehaviour == CameraBehaviour.Movement) {
                 var delta = transformGesture.DeltaPosition * movementSpeed;
 
-                var position = new Vector3(targetLocalPosition.x + delta.x, 0, targetLocalPosition.z + delta.y);
-                targetLocalPosition = position;
+                targetLocalPosition = new Vector3(targetLocalPosition.x + delta.x, 0, targetLocalPosition.z + delta.y);
             }
 
             CheckBoundaries();
