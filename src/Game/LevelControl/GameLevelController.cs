@@ -1246,9 +1246,9 @@ namespace LORRETEC.Game.LevelControl
         /// Passed to the health-pack command as its callback for changing health, so that change
         /// goes through the Health setter's clamp, sounds and loss check.
         /// </summary>
-        private void AddHealth(float health)
+        private void AddHealth(float amount)
         {
-            Health += health;
+            Health += amount;
             view.UpdateView();
         }
         
