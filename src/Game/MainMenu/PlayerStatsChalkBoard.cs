@@ -88,10 +88,10 @@ namespace LORRETEC.Game.MainMenu
             // totalGameTime is taken as seconds. Hours come from TotalHours, so whole days roll
             // into the hour count, while minutes are only the 0–59 remainder. For example, 90061
             // seconds shows 25 hr and 1 min.
-            TimeSpan t = TimeSpan.FromSeconds(playerData.totalGameTime);
-            var hours = (int) t.TotalHours;
+            TimeSpan playTime = TimeSpan.FromSeconds(playerData.totalGameTime);
+            var hours = (int) playTime.TotalHours;
             totalPlayTimeHourCountText.text = hours.ToString();
-            totalPlayTimeMinuteCountText.text = t.Minutes.ToString();
+            totalPlayTimeMinuteCountText.text = playTime.Minutes.ToString();
             // The stored streak is shown one higher, so a stored 0 appears as 1 day.
             daysPlayedInARowCountText.text = (playerData.playedDaysInARow + 1).ToString();
             watchAdAddExpCountText.text = "+" + experiencePerAdVideo;
