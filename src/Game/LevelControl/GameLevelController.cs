@@ -24,7 +24,6 @@ using LORRETEC.Game.Effects;
 using LORRETEC.Game.Model;
 using LORRETEC.ScriptableObjects;
 using LORRETEC.Ui.Controllers.Game;
-using GameSoundEffectsManager = LORRETEC.Game.Effects.GameSoundEffectHolder;
 
 namespace LORRETEC.Game.LevelControl
 {
@@ -176,7 +175,7 @@ namespace LORRETEC.Game.LevelControl
             get { return GameManager.Instance.SoundManager; }
         }
 
-        private GameSoundEffectsManager GameSoundEffects
+        private GameSoundEffectHolder GameSoundEffects
         {
             get { return GameManager.Instance.DataManager.GetGameSound(); }
         }
