@@ -161,7 +161,7 @@ namespace LORRETEC.Game.MainMenu
             SetSelection(true);
         }
 
-        private void StartLevel(LevelPhoto levelPhoto, GameDifficultyType gameeDifficulty)
+        private void StartLevel(LevelPhoto levelPhoto, GameDifficultyType gameDifficulty)
         {
             // Campaign always goes to one shared info scene, while survival uses the level's own
             // scene name.
@@ -170,7 +170,7 @@ namespace LORRETEC.Game.MainMenu
 
             // Session and player data are prepared before the animation starts, so they are set by
             // the time the scene loads.
-            DataManager.PlayerSessionData.StartNewLevel(levelPhoto.levelNumber, gameeDifficulty, mode);
+            DataManager.PlayerSessionData.StartNewLevel(levelPhoto.levelNumber, gameDifficulty, mode);
             DataManager.PlayerData.playerBackpack.healthPackRoundUsed = -1;
             DataManager.PlayerData.gameplayEvents.CheckAllEvents();
             view.HideBackButton();
